@@ -1,0 +1,21 @@
+using System;
+using I2.Loc;
+using UniRx;
+using UnityEditor;
+using UnityEngine;
+
+/// <summary>
+/// Serializable so Unity can save entries in inspector fields and lists.
+/// </summary>
+[Serializable]
+public class FixOffsetPosition
+{
+    public string Path;
+    public float OffsetHeigh;
+
+    public FixOffsetPosition(string _path)
+    {
+        Path = _path;
+        OffsetHeigh = 0;
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+namespace HoldemHand
+{
+    /// <summary>
+    /// Represents a 5 card poker hand.
+    /// </summary>
+    public class Hand : IComparable
+    {
+        #region Types
+
+        /// <summary>
+        /// Hand Types
+        /// </summary>
+        public enum HandTypes
+        {
+			/// <summary>
+			/// Declared from weakest to strongest, so the underlying values rank hand categories in
+			/// ascending order.
+			/// </summary>
+			HighCard,
+            Pair,
+            TwoPair,
+            Trips,
+            Straight,
+            Flush,
+            FullHouse,
+            FourOfAKind,
+            StraightFlush
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class LoginControl : MonoBehaviour
+{
+    void Start() {
+		
+	}
+	
+	
+	void Update() {
+		
+	}
+}

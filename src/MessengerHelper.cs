@@ -1,0 +1,13 @@
+public sealed class MessengerHelper : UnityEngine.MonoBehaviour
+{
+  private void Awake()
+  {
+    // Survives scene loads so the cleanup below runs on every new level.
+    DontDestroyOnLoad((UnityEngine.Object)this.gameObject);
+  }
+
+  public void OnLevelWasLoaded(int unused)
+  {
+    Messenger.Cleanup();
+  }
+}

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Single is 0 and the default; reordering changes stored integers.
+/// </summary>
+public enum a2_OpenSceneMode
+{
+    Single,
+    Additive,
+    AdditiveWithoutLoading
+}

@@ -43,12 +43,7 @@ public enum TYPE_PAYMENT
 public enum TYPE_CONTENT
 {
     CHARACTER,
-    ADS
-}
-public enum TYPE_CLICK
-{
-    PLUS,
-    MINUS
+    ADS, THEME, COIN
 }
 
 public enum SELECT_CHARACTER

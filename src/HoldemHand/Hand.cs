@@ -30,5 +30,11 @@ namespace HoldemHand
             StraightFlush
         }
         #endregion
+
+        // This Hand holds no cards, so any two hands rank equal; every hand ranks above null.
+        public int CompareTo(object obj)
+        {
+            return obj == null ? 1 : obj is Hand ? 0 : throw new ArgumentException("Object is not a Hand");
+        }
     }
 }

@@ -1,0 +1,267 @@
+// Stand-in for UnityEngine.UI and UnityEngine.CanvasGroup (Unity is not available here): no
+// rendering or layout; the components hold their values and fire their events as Unity's do.
+// Button and Toggle answer a pointer click sent through ExecuteEvents (only when the object is
+// active, the component enabled and interactable).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = value; }
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        private static Material s_DefaultUI;
+
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private Material m_Material;
+
+        public virtual Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+
+        public static Material defaultGraphicMaterial
+        {
+            get
+            {
+                if (s_DefaultUI == null)
+                {
+                    s_DefaultUI = new Material(Shader.Find("UI/Default"));
+                }
+                return s_DefaultUI;
+            }
+        }
+
+        public virtual Material material
+        {
+            get { return m_Material != null ? m_Material : defaultGraphicMaterial; }
+            set { m_Material = value; }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Image : MaskableGraphic
+    {
+        [SerializeField] private Sprite m_Sprite;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set { m_Sprite = value; }
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] private string m_Text = string.Empty;
+
+        public virtual string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? string.Empty; }
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] private bool m_Interactable = true;
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public virtual bool IsInteractable()
+        {
+            return m_Interactable;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        // Runtime listeners are not serialized, so a clone starts with an empty event.
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField] private bool m_IsOn;
+        private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        // Listeners hear only real changes.
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                m_OnValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            isOn = !isOn;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private float m_MinValue = 0f;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private float m_Value;
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set
+            {
+                m_MinValue = value;
+                Set(m_Value);
+            }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set
+            {
+                m_MaxValue = value;
+                Set(m_Value);
+            }
+        }
+
+        // Clamped to the range; listeners hear only real changes.
+        public virtual float value
+        {
+            get { return m_Value; }
+            set { Set(value); }
+        }
+
+        private void Set(float input)
+        {
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == newValue)
+            {
+                return;
+            }
+            m_Value = newValue;
+            m_OnValueChanged.Invoke(newValue);
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [SerializeField] private Text m_TextComponent;
+        [SerializeField] private Graphic m_Placeholder;
+        [SerializeField] private string m_Text = string.Empty;
+
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set { m_TextComponent = value; }
+        }
+
+        public Graphic placeholder
+        {
+            get { return m_Placeholder; }
+            set { m_Placeholder = value; }
+        }
+
+        // The entered text is shown by the text component; the placeholder shows while it is empty.
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                m_Text = value ?? string.Empty;
+                if (m_TextComponent != null)
+                {
+                    m_TextComponent.text = m_Text;
+                }
+                if (m_Placeholder != null)
+                {
+                    m_Placeholder.enabled = m_Text.Length == 0;
+                }
+            }
+        }
+    }
+}

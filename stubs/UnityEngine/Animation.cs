@@ -262,8 +262,8 @@ namespace UnityEngine
 
         // Moves the time by delta seconds, firing the clip's events on owner's gameObject. A
         // non-looping state ends at the clip's end: for the legacy Animation it is stopped and
-        // rewound; with holdAtEnd (the Animator) it stays at the end, no longer running. Stops
-        // early when an event disables the owner or changes this state.
+        // rewound; with holdAtEnd (the Animator) it stays at the end, no longer running. The events
+        // due in one update all fire; it stops early when an event changes this state.
         internal void Advance(float delta, Behaviour owner, bool holdAtEnd)
         {
             int version = m_version;
@@ -360,7 +360,7 @@ namespace UnityEngine
                 AnimationEvent evt = events[m_cursor++];
                 m_time = Math.Max(m_time, evt.time);
                 owner.SendMessage(evt.functionName, evt.Argument);
-                if (m_version != version || !m_enabled || !owner.enabled || !owner.gameObject.activeInHierarchy)
+                if (m_version != version || !m_enabled || !owner.gameObject.activeInHierarchy)
                 {
                     return false;
                 }

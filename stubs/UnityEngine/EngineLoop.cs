@@ -594,6 +594,8 @@ namespace UnityEngine
                     field.SetValue(clone, DeepCopy(field.GetValue(value), map, false));
                 }
             }
+            var copiedObject = clone as Object;
+            if (copiedObject != null) copiedObject.NewInstanceID();
             return clone;
         }
 

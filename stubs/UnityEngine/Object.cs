@@ -15,7 +15,7 @@ namespace UnityEngine
     public class Object
     {
         private static int s_nextId;
-        private readonly int m_id = ++s_nextId;
+        private int m_id = ++s_nextId;
         private string m_name = "";
         internal bool m_destroyed;
 
@@ -23,6 +23,8 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return m_id; }
+
+        internal void NewInstanceID() { m_id = ++s_nextId; }
 
         public static bool operator ==(Object a, Object b)
         {

@@ -103,13 +103,13 @@ namespace UnityEngine.UI
         {
         }
 
-        // Runtime listeners are not serialized, so a clone starts with an empty event.
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        // Runtime listeners are not serialized: the readonly event is left out of Instantiate's
+        // copy, so a clone starts with an empty one.
+        private readonly ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -134,12 +134,11 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private bool m_IsOn;
-        private ToggleEvent m_OnValueChanged = new ToggleEvent();
+        private readonly ToggleEvent m_OnValueChanged = new ToggleEvent();
 
         public ToggleEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         // Listeners hear only real changes.
@@ -181,12 +180,11 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
-        private SliderEvent m_OnValueChanged = new SliderEvent();
+        private readonly SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public float minValue

@@ -143,7 +143,7 @@ public static class Program
             var model = GameModel.Api;
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "runner: {0} {1} blood {2} distance {3} coins {4} score {5} speed {6:0.0}",
                 Round(runner.position), model.StateCurrent, model.BloodCurrent, model.MetInGame, model.CoinInGame, ScoreManager.Api.CurrentScore,
-                MapGenerate.Api.m_speedScroll));
+                MapGenerate.Api.SpeedCurrent));
             foreach (var hazard in Scene.GameScene.GetComponentsInChildren<Hazard>().Where(h => OnScreen(h.transform) && !(h is Building)))
                 text.AppendLine("hazard " + hazard.name + " " + Round(hazard.transform.position));
             var buildings = Scene.GameScene.GetComponentsInChildren<Building>().Where(b => OnScreen(b.transform));

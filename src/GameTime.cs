@@ -3,6 +3,7 @@ using UnityEngine;
 public class GameTime : MonoSingleton<GameTime>
 	{
 		private float m_oldTimeScale;
+		private int m_lastFrame = -1;
 
 		[SerializeField]
         private float m_gameTime;
@@ -30,13 +31,18 @@ public class GameTime : MonoSingleton<GameTime>
 		}
 
 		/// <summary>
-		/// Each read adds the current frame time, so reading it twice in one frame counts that
-		/// frame twice.
+		/// The first read in a frame adds that frame's time, so every reader in the frame sees the
+		/// same game time.
 		/// </summary>
 		public float TimeCurrent 
 		{
 			get {
-                return m_gameTime += Time.deltaTime;
+				if (m_lastFrame != Time.frameCount)
+				{
+					m_lastFrame = Time.frameCount;
+					m_gameTime += Time.deltaTime;
+				}
+                return m_gameTime;
 			}
 		}
 		public float TimeScale 

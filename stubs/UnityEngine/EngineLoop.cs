@@ -546,7 +546,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo field)
         {
-            if (field.IsNotSerialized) return false;
+            if (field.GetCustomAttribute<NonSerializedAttribute>() != null) return false;
             if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) return false;
             var type = field.FieldType;
             return !typeof(Delegate).IsAssignableFrom(type) && !(type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>));

@@ -134,7 +134,7 @@ public static class Program
             foreach (var l in lines.Skip(Math.Max(0, lines.Length - 6))) text.AppendLine("gui: " + l);
         }
         foreach (var character in UnityEngine.Object.FindObjectsOfType<CharacterSelected>().SelectMany(c => c.GetComponentsInChildren<Character>()))
-            text.AppendLine("model: " + character.CharacterType + (character.IsUnLockCharacter ? "" : " (locked)"));
+            text.AppendLine("model: " + character.CharacterType + (character.GetComponentInChildren<SkinnedMeshRenderer>().material.shader.name == "Unlit/Gray" ? " (locked)" : ""));
         var music = SoundManager.Api.GetComponent<AudioSource>();
         if (music != null && music.clip != null) text.AppendLine("music: " + music.clip.name + (music.isPlaying ? " (playing)" : ""));
         if (Scene.GameScene.activeInHierarchy)

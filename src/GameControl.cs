@@ -78,6 +78,7 @@ public class GameControl : ApiSingleton<GameControl>
             _isInit = true;
             MonoSingleton<GameModel>.Api.Init();
             PropertyStore.Load(false);
+            MonoSingleton<LeaderBoardFirebase>.Api.InitDatabase();
         }
     }
     #region Control - State Action
@@ -367,6 +368,7 @@ public class GameControl : ApiSingleton<GameControl>
         if (currGold >= costGold)
         {
             MonoSingleton<GameModel>.Api.ChangeGoldCurrent(-costGold);
+            NotifyOnUpdateGoldCurrent();
             BuyStoreSuccess(storeContent);
             MonoSingleton<GameModel>.Api.SaveGame();
         }

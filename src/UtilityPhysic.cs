@@ -86,9 +86,10 @@ public class UtilityPhysic : MonoBehaviour
         var angle = getDegree(Mathf.Acos(cosbetta));
         Debug.Log("goc alpha " + angle + " cos alpha " + cosbetta + " alpha " + Mathf.Acos(cosbetta));
         var endPoint = origin + vt;
-        // Mathf.Cos and Mathf.Sin take radians, but angle here is in degrees from getDegree.
-        float dx = (endPoint.x - origin.x) * Mathf.Cos(angle) - (endPoint.y - origin.y) * Mathf.Sin(angle) + origin.x;
-        float dy = (endPoint.x - origin.x) * Mathf.Sin(angle) + (endPoint.y - origin.y) * Mathf.Cos(angle) + origin.y;
+        // Mathf.Cos and Mathf.Sin take radians, so the angle in degrees is converted back.
+        float rad = angle * Mathf.Deg2Rad;
+        float dx = (endPoint.x - origin.x) * Mathf.Cos(rad) - (endPoint.y - origin.y) * Mathf.Sin(rad) + origin.x;
+        float dy = (endPoint.x - origin.x) * Mathf.Sin(rad) + (endPoint.y - origin.y) * Mathf.Cos(rad) + origin.y;
         return getVector(origin, new Vector2(dx, dy));
     }
     public static Vector2 rotationVectorByDir(Vector2 vt, Vector2 dir, Vector2 origin)

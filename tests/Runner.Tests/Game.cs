@@ -6,6 +6,10 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+namespace RunnerTests;
+
+using Assert = Xunit.Assert;
+
 // Starts the game as the player program does, with saved data in a folder of the test's own, and
 // drives it with the player's commands.
 public static class Game

@@ -253,11 +253,12 @@ public class MapGenerate : MonoSingleton<MapGenerate>
         coroutineTutorial.MoveNext();
     }
     /// <summary>
-    /// A false flag starts the tutorial sequence. A true flag resets the distance and starts the
-    /// timed random templates.
+    /// Either way the speed ramp starts again. A false flag starts the tutorial sequence. A true
+    /// flag resets the distance and starts the timed random templates.
     /// </summary>
     void OnStartCreateTemplate(bool isTutorial)
     {
+        doIncreaseSpeedRun();
         if (!isTutorial)
         {
             createTutorial();
@@ -462,10 +463,12 @@ public class MapGenerate : MonoSingleton<MapGenerate>
 
     /// <summary>
     /// Resets the base speed and then tweens it from m_beginSpeed to m_maxSpeed over the game's
-    /// ramp time. This runs on restart and on returning to the lobby.
+    /// ramp time, cancelling a ramp still running. This runs when templates start, on restart and
+    /// on returning to the lobby.
     /// </summary>
     void doIncreaseSpeedRun()
     {
+        LeanTween.cancel(gameObject);
         m_speedScroll = m_beginSpeed;
         LeanTween.value(gameObject, UpdateSpeed, m_beginSpeed, m_maxSpeed, MonoSingleton<GameTime>.Api.TimeInscreaseSpeed);
     }

@@ -23,6 +23,13 @@ namespace UnityEngine
         private static int s_loading;
         private static float s_fixedTime;
 
+        static EngineLoop()
+        {
+            int workers, ports;
+            System.Threading.ThreadPool.GetMinThreads(out workers, out ports);
+            System.Threading.ThreadPool.SetMinThreads(Math.Max(workers, 8), ports);
+        }
+
         // Exceptions thrown by scripts: Unity logs them and goes on; so does this loop.
         public static int ExceptionCount { get; private set; }
 
@@ -299,6 +306,9 @@ namespace UnityEngine
             RunCoroutines(true);
             Input.EndFrame();
             RunDestroyQueue();
+            // A frame here takes far less than 1/60 s of real time: work queued to other threads
+            // (Task continuations) gets the time a real frame would give it.
+            System.Threading.SpinWait.SpinUntil(() => System.Threading.ThreadPool.PendingWorkItemCount == 0, 100);
         }
 
         #endregion

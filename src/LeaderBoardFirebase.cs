@@ -69,8 +69,9 @@ public class LeaderBoardFirebase : MonoSingleton<LeaderBoardFirebase>
 
         Debug.Log("Received values for Leaders.");
         List<UserRankInfo> userRankList = new List<UserRankInfo>();
-        // Ranks start at 1 and follow snapshot order, which is ascending distance.
-        int countIndex = 1;
+        // Snapshot order is ascending distance, so each entry goes in front and ranks count down
+        // from the number of children: the best distance ends first, with rank 1.
+        int countIndex = (e.Snapshot != null) ? (int)e.Snapshot.ChildrenCount : 0;
         if ((e.Snapshot != null) && (e.Snapshot.ChildrenCount > 0))
         {
             foreach (var childSnapshot in e.Snapshot.Children)
@@ -87,12 +88,13 @@ public class LeaderBoardFirebase : MonoSingleton<LeaderBoardFirebase>
                 {
                     // username is read without a check, so every entry needs one. distance goes
                     // through ToString and long.Parse, so it must be a whole number in long range.
-                    userRankList.Add(new UserRankInfo { RankIndex = (countIndex), UserName = childSnapshot.Child("username").Value.ToString(), Scores = long.Parse(childSnapshot.Child("distance").Value.ToString())});
-                    countIndex++;
+                    userRankList.Insert(0, new UserRankInfo { RankIndex = (countIndex), UserName = childSnapshot.Child("username").Value.ToString(), Scores = long.Parse(childSnapshot.Child("distance").Value.ToString())});
+                    countIndex--;
                 }
             }
         }
         m_updateRankList = null;
+        ApiSingleton<GameControl>.Api.NotifyOnUpdateRankInfo(userRankList);
     }
 
     /// <summary>

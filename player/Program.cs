@@ -144,6 +144,13 @@ public static class Program
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "runner: {0} {1} blood {2} distance {3} coins {4} score {5} speed {6:0.0}",
                 Round(runner.position), model.StateCurrent, model.BloodCurrent, model.MetInGame, model.CoinInGame, ScoreManager.Api.CurrentScore,
                 MapGenerate.Api.SpeedCurrent));
+            foreach (var arrow in Scene.GameScene.GetComponentsInChildren<DirectionTutorial>())
+            {
+                var z = Mathf.RoundToInt(arrow.transform.localEulerAngles.z);
+                text.AppendLine("tutorial arrow: " + (z == 90 ? "up" : z == 270 ? "down" : arrow.transform.localScale.x < 0 ? "left" : "right"));
+            }
+            foreach (var hand in Scene.GameScene.GetComponentsInChildren<HandTutorial>())
+                text.AppendLine("tutorial hand: " + Round(hand.transform.localPosition));
             foreach (var hazard in Scene.GameScene.GetComponentsInChildren<Hazard>().Where(h => OnScreen(h.transform) && !(h is Building)))
                 text.AppendLine("hazard " + hazard.name + " " + Round(hazard.transform.position));
             var buildings = Scene.GameScene.GetComponentsInChildren<Building>().Where(b => OnScreen(b.transform));

@@ -2,7 +2,7 @@
 // are no real fingers, so the player reports a finished swipe with Swipe(screenDelta). Each
 // LeanFingerSwipe filters by its own angle like the real component (angle measured clockwise
 // from up: 0 up, 90 right, 180 down, 270 left, within AngleThreshold degrees) and fires OnSwipe
-// with a LeanFinger carrying the swipe.
+// with a LeanFinger (src reads nothing from it).
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,14 +11,6 @@ namespace Lean.Touch
 {
     public class LeanFinger
     {
-        public int Index;
-        public Vector2 StartScreenPosition;
-        public Vector2 ScreenPosition;
-
-        public Vector2 SwipeScreenDelta
-        {
-            get { return ScreenPosition - StartScreenPosition; }
-        }
     }
 
     public class LeanFingerSwipe : MonoBehaviour
@@ -57,8 +49,7 @@ namespace Lean.Touch
                     return false;
                 }
             }
-            LeanFinger finger = new LeanFinger { StartScreenPosition = Vector2.zero, ScreenPosition = screenDelta };
-            OnSwipe.Invoke(finger);
+            OnSwipe.Invoke(new LeanFinger());
             return true;
         }
     }

@@ -78,16 +78,6 @@ public class LeanTween : MonoBehaviour
         s_tweens.RemoveAll(t => t.removed);
     }
 
-    // Drops every tween (LeanTween.reset); the runner object stays.
-    public static void reset()
-    {
-        foreach (LTDescr tween in s_tweens)
-        {
-            tween.removed = true;
-        }
-        s_tweens.Clear();
-    }
-
     private static LTDescr push(GameObject gameObject, TweenAction type, Vector3 to, float time)
     {
         init();
@@ -101,7 +91,6 @@ public class LeanTween : MonoBehaviour
         if (s_instance == null)
         {
             GameObject runner = new GameObject("~LeanTween");
-            runner.hideFlags = HideFlags.HideAndDontSave;
             DontDestroyOnLoad(runner);
             s_instance = runner.AddComponent<LeanTween>();
         }
@@ -385,7 +374,6 @@ public class LTBezierPath
 {
     private const int Segments = 20;
 
-    public Vector3[] pts;
     public float length;
 
     private Vector3[][] m_curves;
@@ -403,7 +391,6 @@ public class LTBezierPath
         {
             Debug.LogError("LeanTween - When passing values for a vector path, they must be in sets of four: start, end control, start control, end");
         }
-        this.pts = pts;
         int count = pts == null ? 0 : pts.Length / 4;
         m_curves = new Vector3[count][];
         m_arcLengths = new float[count][];

@@ -34,11 +34,6 @@ namespace PathologicalGames
             }
         }
 
-        public int Count
-        {
-            get { return m_pools.Count; }
-        }
-
         public bool ContainsKey(string poolName)
         {
             SpawnPool pool;
@@ -72,10 +67,6 @@ namespace PathologicalGames
 
         [NonSerialized] internal List<Transform> spawned = new List<Transform>();
         [NonSerialized] internal List<Transform> despawned = new List<Transform>();
-
-        public PrefabPool()
-        {
-        }
 
         public PrefabPool(Transform prefab)
         {

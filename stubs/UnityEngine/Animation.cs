@@ -49,7 +49,6 @@ namespace UnityEngine
         [SerializeField] private float m_length;
         [SerializeField] private WrapMode m_wrapMode;
         [SerializeField] private bool m_legacy;
-        [SerializeField] private float m_frameRate = 60f;
         [SerializeField] private AnimationEvent[] m_events = new AnimationEvent[0];
         [NonSerialized] private AnimationEvent[] m_sorted;
 
@@ -70,22 +69,6 @@ namespace UnityEngine
         {
             get { return m_legacy; }
             set { m_legacy = value; }
-        }
-
-        public float frameRate
-        {
-            get { return m_frameRate; }
-            set { m_frameRate = value; }
-        }
-
-        public AnimationEvent[] events
-        {
-            get { return (AnimationEvent[])m_events.Clone(); }
-            set
-            {
-                m_events = value == null ? new AnimationEvent[0] : (AnimationEvent[])value.Clone();
-                m_sorted = null;
-            }
         }
 
         public void AddEvent(AnimationEvent evt)
@@ -141,11 +124,6 @@ namespace UnityEngine
         public string name
         {
             get { return m_name; }
-        }
-
-        public AnimationClip clip
-        {
-            get { return m_clip; }
         }
 
         public float length
@@ -371,53 +349,16 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        [SerializeField] private AnimationClip m_clip;
         [SerializeField] private AnimationClip[] m_clips = new AnimationClip[0];
         [SerializeField] private string[] m_clipNames = new string[0];
         [SerializeField] private WrapMode m_wrapMode;
-        [SerializeField] private bool m_playAutomatically = true;
         [NonSerialized] private List<AnimationState> m_states;
         [NonSerialized] private Animation m_statesOwner;
-        [NonSerialized] private bool m_started;
-
-        public AnimationClip clip
-        {
-            get { return m_clip; }
-            set
-            {
-                m_clip = value;
-                if (value != null && this[value.name] == null)
-                {
-                    States.Add(new AnimationState(value, value.name, this));
-                }
-            }
-        }
 
         public WrapMode wrapMode
         {
             get { return m_wrapMode; }
             set { m_wrapMode = value; }
-        }
-
-        public bool playAutomatically
-        {
-            get { return m_playAutomatically; }
-            set { m_playAutomatically = value; }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                foreach (AnimationState state in States)
-                {
-                    if (state.enabled)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
         }
 
         public AnimationState this[string name]
@@ -449,18 +390,9 @@ namespace UnityEngine
                     {
                         SetState(m_clips[i], m_clipNames[i]);
                     }
-                    if (m_clip != null && FindState(m_clip.name) == null)
-                    {
-                        m_states.Add(new AnimationState(m_clip, m_clip.name, this));
-                    }
                 }
                 return m_states;
             }
-        }
-
-        private AnimationState FindState(string name)
-        {
-            return m_states.Find(s => s.name == name);
         }
 
         private void SetState(AnimationClip clip, string name)
@@ -499,15 +431,6 @@ namespace UnityEngine
             m_clips = clips;
             m_clipNames = names;
             SetState(clip, newName);
-        }
-
-        public bool Play()
-        {
-            if (m_clip == null)
-            {
-                return false;
-            }
-            return Play(m_clip.name);
         }
 
         // Stops the other states of the same layer; a state that is not playing starts from the
@@ -580,22 +503,8 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name)
-        {
-            AnimationState state = this[name];
-            return state != null && state.enabled;
-        }
-
         protected internal override void EngineUpdate()
         {
-            if (!m_started)
-            {
-                m_started = true;
-                if (m_playAutomatically && m_clip != null && !isPlaying)
-                {
-                    Play();
-                }
-            }
             float deltaTime = Time.deltaTime;
             foreach (AnimationState state in States.ToArray())
             {
@@ -630,31 +539,14 @@ namespace UnityEngine
 
     // Plays one state at a time. It enters the default state (the controller's first clip) when it
     // first updates. A clip whose wrapMode is Loop or PingPong repeats; any other clip stops at its
-    // end. Time advances by Time.deltaTime * speed while the Animator is enabled and active.
+    // end. Time advances by Time.deltaTime while the Animator is enabled and active.
     public class Animator : Behaviour
     {
         [SerializeField] private RuntimeAnimatorController m_controller;
-        [SerializeField] private float m_speed = 1f;
         [NonSerialized] private Dictionary<AnimationClip, AnimationState> m_states;
         [NonSerialized] private Animator m_statesOwner;
         [NonSerialized] private AnimationState m_current;
         [NonSerialized] private int m_lastUpdateFrame = -2;
-
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get { return m_controller; }
-            set
-            {
-                m_controller = value;
-                m_states = null;
-            }
-        }
-
-        public float speed
-        {
-            get { return m_speed; }
-            set { m_speed = value; }
-        }
 
         private Dictionary<AnimationClip, AnimationState> States
         {
@@ -766,7 +658,7 @@ namespace UnityEngine
             m_lastUpdateFrame = Time.frameCount;
             if (m_current != null && m_current.enabled)
             {
-                m_current.Advance(Time.deltaTime * m_speed, this, true);
+                m_current.Advance(Time.deltaTime, this, true);
                 if (!enabled || !gameObject.activeInHierarchy)
                 {
                     // Stopped by one of its events: the next Play starts over.

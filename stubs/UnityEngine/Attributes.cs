@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's script attributes (Unity is not available here): the inspector and
-// editor markers the scripts carry. They hold their arguments; RequireComponent's type is
-// readable so the engine can add the required components.
+// editor markers the scripts carry. Only SerializeField is read (by Instantiate, for the fields a
+// clone keeps); the others take their arguments and keep nothing.
 using System;
 
 namespace UnityEngine
@@ -18,35 +18,24 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
-        public readonly float height;
-
         public SpaceAttribute(float height)
         {
-            this.height = height;
         }
     }
 
@@ -58,22 +47,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class AddComponentMenu : Attribute
     {
-        public string componentMenu { get; private set; }
-
         public AddComponentMenu(string menuName)
         {
-            componentMenu = menuName;
         }
     }
 }

@@ -9,23 +9,7 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         [SerializeField] private int m_samples;
-        [SerializeField] private int m_channels;
         [SerializeField] private int m_frequency;
-
-        public int samples
-        {
-            get { return m_samples; }
-        }
-
-        public int channels
-        {
-            get { return m_channels; }
-        }
-
-        public int frequency
-        {
-            get { return m_frequency; }
-        }
 
         public float length
         {
@@ -52,7 +36,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.m_samples = lengthSamples;
-            clip.m_channels = channels;
             clip.m_frequency = frequency;
             return clip;
         }
@@ -77,13 +60,6 @@ namespace UnityEngine
         {
             get { return m_loop; }
             set { m_loop = value; }
-        }
-
-        // Seconds into the main clip.
-        public float time
-        {
-            get { return m_time; }
-            set { m_time = Math.Max(0f, value); }
         }
 
         // True while the main clip or a one-shot plays; false while paused.

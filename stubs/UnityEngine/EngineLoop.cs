@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (Unity is not available here): the scene registry,
 // Awake/OnEnable/Start/Update/LateUpdate/FixedUpdate/OnGUI/OnDisable/OnDestroy messages found by
-// name, coroutines, Invoke, deferred Destroy, Instantiate and trigger events. The host program
+// name, coroutines, deferred Destroy, Instantiate and trigger events. The host program
 // (player/) builds the scene between BeginLoad and EndLoad and then calls Step once a frame.
 using System;
 using System.Collections;
@@ -16,7 +16,6 @@ namespace UnityEngine
 
         private static readonly List<GameObject> s_objects = new List<GameObject>();
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        private static readonly List<Invocation> s_invokes = new List<Invocation>();
         private static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
@@ -32,14 +31,6 @@ namespace UnityEngine
 
         // Exceptions thrown by scripts: Unity logs them and goes on; so does this loop.
         public static int ExceptionCount { get; private set; }
-
-        private class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float at;
-            public float repeat;
-        }
 
         #region Scene building
 
@@ -69,7 +60,6 @@ namespace UnityEngine
             foreach (var go in Snapshot()) Dispose(go);
             lock (s_objects) s_objects.Clear();
             s_coroutines.Clear();
-            s_invokes.Clear();
             s_destroyQueue.Clear();
             s_contacts.Clear();
             s_loading = 0;
@@ -210,19 +200,8 @@ namespace UnityEngine
             if (method == null) return false;
             object result = Call(target, method, arg);
             var routine = result as IEnumerator;
-            if (routine != null) StartCoroutine(target, routine, name);
+            if (routine != null) StartCoroutine(target, routine);
             return true;
-        }
-
-        internal static object InvokeMethod(MonoBehaviour target, string name, object arg)
-        {
-            var method = FindMethod(target.GetType(), name);
-            if (method == null)
-            {
-                Debug.LogError("Method " + name + " not found on " + target.GetType().Name);
-                return null;
-            }
-            return Call(target, method, arg);
         }
 
         private static object Call(MonoBehaviour target, MethodInfo method, object arg)
@@ -264,8 +243,8 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        // One frame: clocks, FixedUpdate and triggers, Start, Update, Invoke, coroutines, engine
-        // components, LateUpdate, OnGUI, end-of-frame coroutines and the deferred Destroy calls.
+        // One frame: clocks, FixedUpdate and triggers, Start, Update, coroutines, engine
+        // components, LateUpdate, OnGUI and the deferred Destroy calls.
         public static void Step()
         {
             Time.frameCount++;
@@ -291,8 +270,7 @@ namespace UnityEngine
                 }
             }
             Broadcast("Update", b => b.m_started);
-            RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (var go in Snapshot().Where(g => g.activeInHierarchy).ToArray())
             {
                 foreach (var c in go.m_components.ToArray())
@@ -303,7 +281,6 @@ namespace UnityEngine
             Broadcast("LateUpdate", b => b.m_started);
             GUI.Drawn.Clear();
             Broadcast("OnGUI", b => b.m_started);
-            RunCoroutines(true);
             Input.EndFrame();
             RunDestroyQueue();
             // A frame here takes far less than 1/60 s of real time: work queued to other threads
@@ -313,16 +290,16 @@ namespace UnityEngine
 
         #endregion
 
-        #region Coroutines and Invoke
+        #region Coroutines
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.m_gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var coroutine = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+            var coroutine = new Coroutine { m_owner = owner };
             coroutine.m_stack.Push(routine);
             s_coroutines.Add(coroutine);
             Advance(coroutine);
@@ -380,45 +357,17 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (var c in s_coroutines.ToArray())
             {
                 if (c.m_done || c.m_owner.m_destroyed) { Finish(c); continue; }
-                if ((c.m_waitFor is WaitForEndOfFrame) != endOfFrame) continue;
                 if (c.m_lastFrame == Time.frameCount) continue;
                 var wait = c.m_waitFor;
                 if (wait is WaitForSeconds && Time.time < c.m_resumeAt) continue;
                 var other = wait as Coroutine;
                 if (other != null && !other.m_done) continue;
                 Advance(c);
-            }
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            s_invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(i => i.owner == (object)owner && i.method == method);
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (var invoke in s_invokes.ToArray())
-            {
-                if (invoke.owner.m_destroyed) { s_invokes.Remove(invoke); continue; }
-                if (Time.time < invoke.at || !s_invokes.Contains(invoke)) continue;
-                if (invoke.repeat > 0f) invoke.at += invoke.repeat;
-                else s_invokes.Remove(invoke);
-                CallMessage(invoke.owner, invoke.method, null, false);
             }
         }
 

@@ -24,19 +24,9 @@ namespace UnityEngine
             set { m_loop = value; }
         }
 
-        public float time
-        {
-            get { return m_time; }
-        }
-
         public bool isPlaying
         {
             get { return m_playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return !m_playing; }
         }
 
         // A system that is already playing goes on; a stopped one starts from the beginning.

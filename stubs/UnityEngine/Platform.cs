@@ -91,22 +91,14 @@ namespace UnityEngine
         private static readonly object s_lock = new object();
 
         public static void Log(object message) { Write(LogType.Log, message, ""); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, ""); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, message, ""); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
             if (exception == null) return;
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
         }
-
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
 
         private static void Write(LogType type, object message, string stackTrace)
         {
@@ -137,25 +129,20 @@ namespace UnityEngine
         LeftArrow = 276,
     }
 
-    // A pressed key is down (and held) for the next frame; EndFrame, called by the engine loop at
-    // the end of each frame, releases it, so GetKeyUp reports it during the frame after.
+    // A pressed key is down for the next frame; EndFrame, called by the engine loop at the end of
+    // each frame, releases it.
     public static class Input
     {
         private static readonly object s_lock = new object();
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 
         public static bool GetKeyDown(KeyCode key) { lock (s_lock) return s_down.Contains(key); }
-        public static bool GetKey(KeyCode key) { lock (s_lock) return s_held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { lock (s_lock) return s_up.Contains(key); }
 
         public static void PressKey(KeyCode key)
         {
             lock (s_lock)
             {
                 s_down.Add(key);
-                s_held.Add(key);
             }
         }
 
@@ -163,9 +150,6 @@ namespace UnityEngine
         {
             lock (s_lock)
             {
-                s_up.Clear();
-                s_up.UnionWith(s_held);
-                s_held.Clear();
                 s_down.Clear();
             }
         }

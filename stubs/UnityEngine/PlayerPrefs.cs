@@ -60,7 +60,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { return Get(() => s_store.strings, key, defaultValue); }
 
         public static void SetInt(string key, int value) { Set(s => s.ints[key] = value, key); }
-        public static void SetFloat(string key, float value) { Set(s => s.floats[key] = value, key); }
         public static void SetString(string key, string value) { Set(s => s.strings[key] = value ?? "", key); }
 
         public static bool HasKey(string key)
@@ -69,18 +68,6 @@ namespace UnityEngine
             {
                 EnsureLoaded();
                 return s_store.ints.ContainsKey(key) || s_store.floats.ContainsKey(key) || s_store.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key) { Set(s => { }, key); }
-
-        public static void DeleteAll()
-        {
-            lock (s_lock)
-            {
-                EnsureLoaded();
-                s_store = new Store();
-                Write();
             }
         }
 

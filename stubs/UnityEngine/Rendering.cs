@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's rendering classes (Unity is not available here): Renderer, MeshRenderer,
 // SkinnedMeshRenderer, SpriteRenderer, Material, Shader, Mesh, MeshFilter, Camera and TextAsset.
 // Nothing is drawn; these hold their values, and Renderer.bounds and Camera.ScreenPointToRay compute
-// what Unity would from the mesh, the transform and the screen size.
+// what Unity would from the local bounds, the transform and the screen size.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,28 +30,12 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_SharedMaterials.Clone(); }
-            set { m_SharedMaterials = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
-        // Like Unity, the first read of material(s) gives this renderer its own copies, so changes
+        // Like Unity, the first read of material gives this renderer its own copy, so changes
         // made through it leave the shared materials alone.
         public Material material
         {
             get { InstanceMaterials(); return sharedMaterial; }
             set { sharedMaterial = value; if (value != null) value.m_owner = this; }
-        }
-
-        public Material[] materials
-        {
-            get { InstanceMaterials(); return sharedMaterials; }
-            set
-            {
-                sharedMaterials = value;
-                foreach (var m in m_SharedMaterials) if (m != null) m.m_owner = this;
-            }
         }
 
         // A material this renderer made (or was given through material) is its own; a clone of the
@@ -69,14 +53,11 @@ namespace UnityEngine
             }
         }
 
-        // Bounds in local space: the mesh's when there is one, else what the scene set.
+        // Bounds in local space: the mesh's when there is one (empty, as a mesh has no vertices
+        // here), else what the scene set.
         public Bounds localBounds
         {
-            get
-            {
-                Mesh mesh = LocalMesh();
-                return mesh != null ? mesh.bounds : m_LocalBounds;
-            }
+            get { return LocalMesh() != null ? new Bounds() : m_LocalBounds; }
             set { m_LocalBounds = value; }
         }
 
@@ -117,7 +98,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -168,15 +148,9 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return Get("_MainTex_Offset", Vector2.zero); } set { m_properties["_MainTex_Offset"] = value; } }
-        public Vector2 mainTextureScale { get { return Get("_MainTex_Scale", Vector2.one); } set { m_properties["_MainTex_Scale"] = value; } }
 
         public bool HasProperty(string name) { return m_properties.ContainsKey(name); }
-        public void SetFloat(string name, float value) { m_properties[name] = value; }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public void SetInt(string name, int value) { m_properties[name] = (float)value; }
-        public int GetInt(string name) { return (int)Get(name, 0f); }
         public void SetColor(string name, Color value) { m_properties[name] = value; }
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetVector(string name, Vector4 value) { m_properties[name] = value; }
@@ -195,34 +169,14 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        private Vector3[] m_vertices = new Vector3[0];
         private Vector3[] m_normals = new Vector3[0];
-        private Vector2[] m_uv = new Vector2[0];
-        // Submesh arrays are replaced, never changed in place, so copies can share them.
         private int[][] m_indices = { new int[0] };
         private MeshTopology[] m_topologies = { MeshTopology.Triangles };
-
-        internal MeshFilter m_owner;
-
-        public Bounds bounds;
-
-        // Array properties hand out and take copies, as Unity's do.
-        public Vector3[] vertices
-        {
-            get { return (Vector3[])m_vertices.Clone(); }
-            set { m_vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); }
-        }
 
         public Vector3[] normals
         {
             get { return (Vector3[])m_normals.Clone(); }
             set { m_normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-
-        public Vector2[] uv
-        {
-            get { return (Vector2[])m_uv.Clone(); }
-            set { m_uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
         }
 
         public int subMeshCount
@@ -234,25 +188,6 @@ namespace UnityEngine
                 Array.Resize(ref m_indices, count);
                 Array.Resize(ref m_topologies, count);
                 for (int i = old; i < count; i++) m_indices[i] = new int[0];
-            }
-        }
-
-        // All triangle submeshes together; setting makes a single triangle submesh.
-        public int[] triangles
-        {
-            get
-            {
-                var all = new List<int>();
-                for (int i = 0; i < m_indices.Length; i++)
-                {
-                    if (m_topologies[i] == MeshTopology.Triangles) all.AddRange(m_indices[i]);
-                }
-                return all.ToArray();
-            }
-            set
-            {
-                m_indices = new int[][] { value == null ? new int[0] : (int[])value.Clone() };
-                m_topologies = new MeshTopology[] { MeshTopology.Triangles };
             }
         }
 
@@ -275,61 +210,6 @@ namespace UnityEngine
             m_indices = inds;
             m_topologies = topos;
         }
-
-        public void RecalculateBounds()
-        {
-            if (m_vertices.Length == 0)
-            {
-                bounds = new Bounds(Vector3.zero, Vector3.zero);
-                return;
-            }
-            var b = new Bounds(m_vertices[0], Vector3.zero);
-            foreach (var v in m_vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-
-        // Vertex normals as the normalised sum of the normals of the faces that use the vertex.
-        public void RecalculateNormals()
-        {
-            var sums = new Vector3[m_vertices.Length];
-            for (int s = 0; s < m_indices.Length; s++)
-            {
-                var inds = m_indices[s];
-                var faces = new List<int[]>();
-                if (m_topologies[s] == MeshTopology.Triangles)
-                {
-                    for (int i = 0; i + 2 < inds.Length; i += 3) faces.Add(new[] { inds[i], inds[i + 1], inds[i + 2] });
-                }
-                else if (m_topologies[s] == MeshTopology.Quads)
-                {
-                    for (int i = 0; i + 3 < inds.Length; i += 4)
-                    {
-                        faces.Add(new[] { inds[i], inds[i + 1], inds[i + 2] });
-                        faces.Add(new[] { inds[i], inds[i + 2], inds[i + 3] });
-                    }
-                }
-                foreach (var f in faces)
-                {
-                    Vector3 n = Vector3.Cross(m_vertices[f[1]] - m_vertices[f[0]], m_vertices[f[2]] - m_vertices[f[0]]);
-                    foreach (int v in f) sums[v] += n;
-                }
-            }
-            for (int i = 0; i < sums.Length; i++) sums[i] = sums[i].normalized;
-            m_normals = sums;
-        }
-
-        internal Mesh Copy()
-        {
-            var copy = new Mesh();
-            copy.m_vertices = m_vertices;
-            copy.m_normals = m_normals;
-            copy.m_uv = m_uv;
-            copy.m_indices = m_indices;
-            copy.m_topologies = m_topologies;
-            copy.bounds = bounds;
-            copy.name = name + " Instance";
-            return copy;
-        }
     }
 
     public class MeshFilter : Component
@@ -337,21 +217,6 @@ namespace UnityEngine
         [SerializeField] private Mesh m_SharedMesh;
 
         public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-
-        // The first read gives this filter its own copy of the shared mesh, as Unity does.
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_SharedMesh == null || !ReferenceEquals(m_SharedMesh.m_owner, this))
-                {
-                    m_SharedMesh = m_SharedMesh == null ? new Mesh() : m_SharedMesh.Copy();
-                    m_SharedMesh.m_owner = this;
-                }
-                return m_SharedMesh;
-            }
-            set { m_SharedMesh = value; if (value != null) value.m_owner = this; }
-        }
     }
 
     public class Camera : Behaviour
@@ -360,7 +225,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         // The enabled camera tagged "MainCamera" on an active object, as Unity picks it.
         public static Camera main
@@ -393,7 +257,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_bytes;
 
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
 
         public string text
@@ -405,7 +268,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
         public override string ToString() { return text; }
     }
 }

@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using UnityEngine;
 
 public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
 {

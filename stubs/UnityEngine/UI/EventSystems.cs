@@ -61,12 +61,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        private readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem)
-        {
-            m_EventSystem = eventSystem;
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -80,7 +74,7 @@ namespace UnityEngine.EventSystems
 
         public InputButton button { get; set; }
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
             button = InputButton.Left;
         }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Events (Unity is not available here): UnityEvent and UnityAction with
 // runtime listeners only (no persistent inspector calls). Invoke calls a snapshot of the listeners,
-// so listeners added or removed while it runs take effect on the next Invoke, as in Unity.
+// so listeners added while it runs take effect on the next Invoke, as in Unity.
 using System;
 using System.Collections.Generic;
 
@@ -34,19 +34,9 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            Calls.RemoveAll(c => c.Equals(call));
-        }
-
         protected Delegate[] PrepareInvoke()
         {
             return Calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
         }
     }
 
@@ -56,11 +46,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke()
@@ -78,11 +63,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)

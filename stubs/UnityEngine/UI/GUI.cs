@@ -74,16 +74,9 @@ namespace UnityEngine
         }
     }
 
+    // Nothing is laid out, so an option carries nothing.
     public sealed class GUILayoutOption
     {
-        public readonly string type;
-        public readonly float value;
-
-        internal GUILayoutOption(string type, float value)
-        {
-            this.type = type;
-            this.value = value;
-        }
     }
 
     public class GUI
@@ -151,12 +144,12 @@ namespace UnityEngine
     {
         public static GUILayoutOption Width(float width)
         {
-            return new GUILayoutOption("Width", width);
+            return new GUILayoutOption();
         }
 
         public static GUILayoutOption Height(float height)
         {
-            return new GUILayoutOption("Height", height);
+            return new GUILayoutOption();
         }
 
         public static void BeginArea(Rect screenRect)

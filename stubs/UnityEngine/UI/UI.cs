@@ -172,94 +172,24 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
-        private readonly SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-        }
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
-        // Clamped to the range; listeners hear only real changes.
+        // Clamped to the default range, 0 to 1.
         public virtual float value
         {
             get { return m_Value; }
-            set { Set(value); }
-        }
-
-        private void Set(float input)
-        {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_Value == newValue)
-            {
-                return;
-            }
-            m_Value = newValue;
-            m_OnValueChanged.Invoke(newValue);
+            set { m_Value = Mathf.Clamp01(value); }
         }
     }
 
     public class InputField : Selectable
     {
-        [SerializeField] private Text m_TextComponent;
-        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private string m_Text = string.Empty;
 
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; }
-        }
-
-        // The entered text is shown by the text component; the placeholder shows while it is empty.
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                m_Text = value ?? string.Empty;
-                if (m_TextComponent != null)
-                {
-                    m_TextComponent.text = m_Text;
-                }
-                if (m_Placeholder != null)
-                {
-                    m_Placeholder.enabled = m_Text.Length == 0;
-                }
-            }
+            set { m_Text = value ?? string.Empty; }
         }
     }
 }

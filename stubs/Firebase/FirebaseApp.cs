@@ -41,12 +41,11 @@ namespace Firebase
         }
 
         // Not part of Firebase: puts the SDK's process-wide state back as at a fresh app launch
-        // (empty database without listeners, no messaging handlers, no config defaults). Tests
-        // that build a new scene per test call it first.
+        // (empty database without listeners, no config defaults). Tests that build a new scene
+        // per test call it first.
         public static void ResetSdkState()
         {
             Firebase.Database.FirebaseDatabase.ResetDefaultInstance();
-            Firebase.Messaging.FirebaseMessaging.RemoveAllHandlers();
             Firebase.RemoteConfig.FirebaseRemoteConfig.Reset();
             Firebase.Analytics.FirebaseAnalytics.ClearLoggedEvents();
         }

@@ -1,10 +1,10 @@
 // Stand-in for the Firebase Realtime Database Unity SDK (Firebase is not available here): one
 // in-memory JSON tree per launch, stored as Firebase stores it (objects as Dictionary<string,
 // object>, lists as keys "0", "1", ..., whole numbers as long, other numbers as double, empty
-// nodes removed). Queries order as Firebase does (by key, child or value, then limits), and
-// ValueChanged fires when a handler registers and after each write that changes what its query
-// sees. Writes, transactions and events all run on the calling thread; snapshots are private
-// copies, safe to read anywhere.
+// nodes removed). Queries order children as Firebase does (by key or by a child's value), and
+// ValueChanged fires when a handler registers and after each transaction that changes what its
+// query sees. Transactions and events run on the calling thread; snapshots are private copies,
+// safe to read anywhere.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,8 +20,6 @@ namespace Firebase.Database
     {
         private static readonly object s_createLock = new object();
         private static FirebaseDatabase s_default;
-
-        internal static readonly object NoChange = new object();
 
         internal readonly object Sync = new object();
         private object m_root;
@@ -53,11 +51,6 @@ namespace Firebase.Database
             }
         }
 
-        public DatabaseReference RootReference
-        {
-            get { return new DatabaseReference(this, string.Empty); }
-        }
-
         public DatabaseReference GetReference(string path)
         {
             return new DatabaseReference(this, DataTree.NormalizePath(path));
@@ -79,8 +72,7 @@ namespace Firebase.Database
             }
         }
 
-        // change receives a private copy of the node at path and returns the node to store there,
-        // or NoChange.
+        // change receives a private copy of the node at path and returns the node to store there.
         internal void Write(string path, Func<object, object> change)
         {
             List<KeyValuePair<Listener, DataSnapshot>> raised = new List<KeyValuePair<Listener, DataSnapshot>>();
@@ -88,10 +80,6 @@ namespace Firebase.Database
             {
                 string[] segments = DataTree.Split(path);
                 object next = change(DataTree.Copy(DataTree.Get(m_root, segments)));
-                if (next == NoChange)
-                {
-                    return;
-                }
                 m_root = DataTree.Set(m_root, segments, 0, next);
                 foreach (Listener listener in m_listeners)
                 {
@@ -137,7 +125,7 @@ namespace Firebase.Database
         {
             try
             {
-                handler(query, new ValueChangedEventArgs(snapshot, null));
+                handler(query, new ValueChangedEventArgs(snapshot));
             }
             catch (Exception e)
             {
@@ -148,38 +136,21 @@ namespace Firebase.Database
 
     public class Query
     {
-        internal enum OrderKind
-        {
-            Key,
-            Child,
-            Value
-        }
-
         internal readonly FirebaseDatabase Database;
         internal readonly string Path;
-        private readonly OrderKind m_order;
+        // The child whose value orders the children; null orders them by key.
         private readonly string m_orderPath;
-        private readonly int m_limitFirst;
-        private readonly int m_limitLast;
 
-        internal Query(FirebaseDatabase database, string path, OrderKind order, string orderPath, int limitFirst, int limitLast)
+        internal Query(FirebaseDatabase database, string path, string orderPath)
         {
             Database = database;
             Path = path;
-            m_order = order;
             m_orderPath = orderPath;
-            m_limitFirst = limitFirst;
-            m_limitLast = limitLast;
-        }
-
-        public DatabaseReference Reference
-        {
-            get { return new DatabaseReference(Database, Path); }
         }
 
         internal string Spec
         {
-            get { return Path + "|" + m_order + "|" + m_orderPath + "|" + m_limitFirst + "|" + m_limitLast; }
+            get { return Path + "|" + m_orderPath; }
         }
 
         public event EventHandler<ValueChangedEventArgs> ValueChanged
@@ -196,27 +167,7 @@ namespace Firebase.Database
 
         public Query OrderByChild(string path)
         {
-            return new Query(Database, Path, OrderKind.Child, DataTree.NormalizePath(path), m_limitFirst, m_limitLast);
-        }
-
-        public Query OrderByValue()
-        {
-            return new Query(Database, Path, OrderKind.Value, null, m_limitFirst, m_limitLast);
-        }
-
-        public Query LimitToFirst(int limit)
-        {
-            return new Query(Database, Path, m_order, m_orderPath, limit, 0);
-        }
-
-        public Query LimitToLast(int limit)
-        {
-            return new Query(Database, Path, m_order, m_orderPath, 0, limit);
-        }
-
-        public Task<DataSnapshot> GetValueAsync()
-        {
-            return Task.FromResult(Database.Read(this));
+            return new Query(Database, Path, DataTree.NormalizePath(path));
         }
 
         // Called under the database lock.
@@ -226,109 +177,41 @@ namespace Firebase.Database
             Dictionary<string, object> children = node as Dictionary<string, object>;
             if (children == null)
             {
-                return new DataSnapshot(Reference, node, null);
+                return new DataSnapshot(node, null);
             }
             List<string> keys = new List<string>(children.Keys);
             keys.Sort((a, b) =>
             {
                 int byValue = 0;
-                if (m_order == OrderKind.Child)
+                if (m_orderPath != null)
                 {
                     string[] orderSegments = DataTree.Split(m_orderPath);
                     byValue = DataTree.CompareValues(DataTree.Get(children[a], orderSegments), DataTree.Get(children[b], orderSegments));
                 }
-                else if (m_order == OrderKind.Value)
-                {
-                    byValue = DataTree.CompareValues(children[a], children[b]);
-                }
                 return byValue != 0 ? byValue : DataTree.CompareKeys(a, b);
             });
-            if (m_limitFirst > 0 && keys.Count > m_limitFirst)
-            {
-                keys.RemoveRange(m_limitFirst, keys.Count - m_limitFirst);
-            }
-            if (m_limitLast > 0 && keys.Count > m_limitLast)
-            {
-                keys.RemoveRange(0, keys.Count - m_limitLast);
-            }
-            if (keys.Count < children.Count)
-            {
-                Dictionary<string, object> kept = new Dictionary<string, object>();
-                foreach (string key in keys)
-                {
-                    kept[key] = children[key];
-                }
-                node = kept.Count == 0 ? null : kept;
-            }
-            return new DataSnapshot(Reference, node, keys);
+            return new DataSnapshot(node, keys);
         }
     }
 
     public sealed class DatabaseReference : Query
     {
         internal DatabaseReference(FirebaseDatabase database, string path)
-            : base(database, path, OrderKind.Key, null, 0, 0)
+            : base(database, path, null)
         {
         }
 
-        public string Key
-        {
-            get
-            {
-                if (Path.Length == 0)
-                {
-                    return null;
-                }
-                int slash = Path.LastIndexOf('/');
-                return slash < 0 ? Path : Path.Substring(slash + 1);
-            }
-        }
-
-        public DatabaseReference Child(string path)
-        {
-            string child = DataTree.NormalizePath(path);
-            return new DatabaseReference(Database, Path.Length == 0 ? child : Path + "/" + child);
-        }
-
-        public Task SetValueAsync(object value)
-        {
-            try
-            {
-                object stored = DataTree.ToStored(value);
-                Database.Write(Path, current => stored);
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
-        }
-
-        public Task SetRawJsonValueAsync(string json)
-        {
-            try
-            {
-                object stored = DataTree.FromJson(json);
-                Database.Write(Path, current => stored);
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
-        }
-
-        // The handler runs once, on the calling thread, against the current value. An aborted
-        // transaction completes with the value left as it was.
+        // The handler runs once, on the calling thread, against the current value, and what it
+        // leaves in the MutableData is stored.
         public Task<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> transaction)
         {
             try
             {
                 Database.Write(Path, current =>
                 {
-                    MutableData data = new MutableData(new MutableData.Holder { Node = current }, Key, new string[0]);
-                    TransactionResult result = transaction(data);
-                    return result != null && result.IsSuccess ? data.Root.Node : FirebaseDatabase.NoChange;
+                    MutableData data = new MutableData(current);
+                    transaction(data);
+                    return data.Node;
                 });
                 return Task.FromResult(Database.Read(this));
             }
@@ -344,33 +227,15 @@ namespace Firebase.Database
         private readonly object m_node;
         private readonly List<string> m_order;
 
-        internal DataSnapshot(DatabaseReference reference, object node, List<string> order)
+        internal DataSnapshot(object node, List<string> order)
         {
-            Reference = reference;
             m_node = node;
             m_order = order;
-        }
-
-        public DatabaseReference Reference { get; private set; }
-
-        public string Key
-        {
-            get { return Reference.Key; }
         }
 
         public object Value
         {
             get { return DataTree.ToClr(m_node); }
-        }
-
-        public bool Exists
-        {
-            get { return m_node != null; }
-        }
-
-        public bool HasChildren
-        {
-            get { return m_node is Dictionary<string, object>; }
         }
 
         public long ChildrenCount
@@ -392,7 +257,7 @@ namespace Firebase.Database
                 {
                     foreach (string key in m_order ?? DataTree.SortedKeys(children))
                     {
-                        list.Add(new DataSnapshot(Reference.Child(key), children[key], null));
+                        list.Add(new DataSnapshot(children[key], null));
                     }
                 }
                 return list;
@@ -401,12 +266,7 @@ namespace Firebase.Database
 
         public DataSnapshot Child(string path)
         {
-            return new DataSnapshot(Reference.Child(path), DataTree.Get(m_node, DataTree.Split(path)), null);
-        }
-
-        public bool HasChild(string path)
-        {
-            return DataTree.Get(m_node, DataTree.Split(path)) != null;
+            return new DataSnapshot(DataTree.Get(m_node, DataTree.Split(path)), null);
         }
 
         public string GetRawJsonValue()
@@ -417,114 +277,47 @@ namespace Firebase.Database
 
     public sealed class MutableData
     {
-        internal sealed class Holder
-        {
-            public object Node;
-        }
+        internal object Node;
 
-        internal readonly Holder Root;
-        private readonly string m_key;
-        private readonly string[] m_path;
-
-        internal MutableData(Holder root, string key, string[] path)
+        internal MutableData(object node)
         {
-            Root = root;
-            m_key = key;
-            m_path = path;
-        }
-
-        public string Key
-        {
-            get { return m_path.Length == 0 ? m_key : m_path[m_path.Length - 1]; }
+            Node = node;
         }
 
         public object Value
         {
-            get { return DataTree.ToClr(DataTree.Get(Root.Node, m_path)); }
-            set { Root.Node = DataTree.Set(Root.Node, m_path, 0, DataTree.ToStored(value)); }
-        }
-
-        public bool HasChildren
-        {
-            get { return DataTree.Get(Root.Node, m_path) is Dictionary<string, object>; }
-        }
-
-        public long ChildrenCount
-        {
-            get
-            {
-                Dictionary<string, object> children = DataTree.Get(Root.Node, m_path) as Dictionary<string, object>;
-                return children == null ? 0 : children.Count;
-            }
-        }
-
-        public IEnumerable<MutableData> Children
-        {
-            get
-            {
-                List<MutableData> list = new List<MutableData>();
-                Dictionary<string, object> children = DataTree.Get(Root.Node, m_path) as Dictionary<string, object>;
-                if (children != null)
-                {
-                    foreach (string key in DataTree.SortedKeys(children))
-                    {
-                        list.Add(Child(key));
-                    }
-                }
-                return list;
-            }
-        }
-
-        public MutableData Child(string path)
-        {
-            List<string> full = new List<string>(m_path);
-            full.AddRange(DataTree.Split(path));
-            return new MutableData(Root, m_key, full.ToArray());
+            get { return DataTree.ToClr(Node); }
+            set { Node = DataTree.ToStored(value); }
         }
     }
 
     public sealed class TransactionResult
     {
-        internal bool IsSuccess;
-
-        private TransactionResult(bool success)
+        private TransactionResult()
         {
-            IsSuccess = success;
         }
 
         public static TransactionResult Success(MutableData resultData)
         {
-            return new TransactionResult(true);
-        }
-
-        public static TransactionResult Abort()
-        {
-            return new TransactionResult(false);
+            return new TransactionResult();
         }
     }
 
+    // Never given to a handler: the database here cannot fail.
     public sealed class DatabaseError
     {
-        internal DatabaseError(int code, string message)
-        {
-            Code = code;
-            Message = message;
-        }
-
-        public int Code { get; private set; }
-        public string Message { get; private set; }
+        public string Message { get; }
     }
 
     public sealed class ValueChangedEventArgs : EventArgs
     {
-        internal ValueChangedEventArgs(DataSnapshot snapshot, DatabaseError error)
+        internal ValueChangedEventArgs(DataSnapshot snapshot)
         {
             Snapshot = snapshot;
-            DatabaseError = error;
         }
 
         public DataSnapshot Snapshot { get; private set; }
-        public DatabaseError DatabaseError { get; private set; }
+        public DatabaseError DatabaseError { get; }
     }
 
     // The stored tree: null, bool, long, double, string or Dictionary<string, object>.
@@ -627,14 +420,6 @@ namespace Firebase.Database
                 return children.Count == 0 ? null : children;
             }
             throw new ArgumentException("Firebase Database cannot store a value of type " + value.GetType().FullName);
-        }
-
-        public static object FromJson(string json)
-        {
-            using (JsonDocument document = JsonDocument.Parse(json))
-            {
-                return FromElement(document.RootElement);
-            }
         }
 
         public static object ToClr(object node)
@@ -754,54 +539,6 @@ namespace Firebase.Database
                 return (long)value;
             }
             return value;
-        }
-
-        private static object FromElement(JsonElement element)
-        {
-            switch (element.ValueKind)
-            {
-                case JsonValueKind.Object:
-                {
-                    Dictionary<string, object> children = new Dictionary<string, object>();
-                    foreach (JsonProperty property in element.EnumerateObject())
-                    {
-                        object child = FromElement(property.Value);
-                        if (child != null)
-                        {
-                            children[property.Name] = child;
-                        }
-                    }
-                    return children.Count == 0 ? null : children;
-                }
-                case JsonValueKind.Array:
-                {
-                    Dictionary<string, object> children = new Dictionary<string, object>();
-                    int index = 0;
-                    foreach (JsonElement item in element.EnumerateArray())
-                    {
-                        object child = FromElement(item);
-                        if (child != null)
-                        {
-                            children[index.ToString(CultureInfo.InvariantCulture)] = child;
-                        }
-                        index++;
-                    }
-                    return children.Count == 0 ? null : children;
-                }
-                case JsonValueKind.Number:
-                {
-                    long whole;
-                    return element.TryGetInt64(out whole) ? (object)whole : Number(element.GetDouble());
-                }
-                case JsonValueKind.String:
-                    return element.GetString();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
         }
 
         private static void WriteJson(Utf8JsonWriter writer, object node)

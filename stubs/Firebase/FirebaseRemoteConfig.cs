@@ -59,11 +59,6 @@ namespace Firebase.RemoteConfig
         {
             get { return m_text == null ? 0L : long.Parse(m_text, NumberStyles.Integer, CultureInfo.InvariantCulture); }
         }
-
-        public double DoubleValue
-        {
-            get { return m_text == null ? 0.0 : double.Parse(m_text, NumberStyles.Float, CultureInfo.InvariantCulture); }
-        }
     }
 
     public static class FirebaseRemoteConfig
@@ -152,10 +147,6 @@ namespace Firebase.RemoteConfig
             if (value is bool)
             {
                 return (bool)value ? "true" : "false";
-            }
-            if (value is double || value is float)
-            {
-                return Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture);
             }
             return Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty;
         }

@@ -28,7 +28,6 @@ namespace GoogleMobileAds.Api
 
     public sealed class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
         public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
 
         private AdSize(int width, int height, bool isSmartBanner)
@@ -73,10 +72,6 @@ namespace GoogleMobileAds.Api
         {
             internal readonly List<string> TestDevices = new List<string>();
             internal readonly List<string> Keywords = new List<string>();
-            private readonly Dictionary<string, string> m_extras = new Dictionary<string, string>();
-            private Gender? m_gender;
-            private DateTime? m_birthday;
-            private bool? m_childDirected;
 
             public Builder AddTestDevice(string deviceId)
             {
@@ -90,27 +85,25 @@ namespace GoogleMobileAds.Api
                 return this;
             }
 
+            // Targeting only steers which ad a server picks; there is no ad server here, so it is
+            // taken and not kept.
             public Builder SetGender(Gender gender)
             {
-                m_gender = gender;
                 return this;
             }
 
             public Builder SetBirthday(DateTime birthday)
             {
-                m_birthday = birthday;
                 return this;
             }
 
             public Builder TagForChildDirectedTreatment(bool tagForChildDirectedTreatment)
             {
-                m_childDirected = tagForChildDirectedTreatment;
                 return this;
             }
 
             public Builder AddExtra(string key, string value)
             {
-                m_extras[key] = value;
                 return this;
             }
 
@@ -134,16 +127,14 @@ namespace GoogleMobileAds.Api
 
     public static class MobileAds
     {
-        private static bool s_pauseOnBackground;
-
         public static void Initialize(string appId)
         {
             UnityEngine.Debug.Log("Ads: Mobile Ads initialized for app " + appId);
         }
 
+        // Only an iOS app pauses while a full-screen ad shows; there is nothing to pause here.
         public static void SetiOSAppPauseOnBackground(bool pause)
         {
-            s_pauseOnBackground = pause;
         }
 
         // Not part of the plugin: puts its process-wide state back as at a fresh app launch (a
@@ -152,7 +143,6 @@ namespace GoogleMobileAds.Api
         public static void ResetSdkState()
         {
             RewardBasedVideoAd.ResetInstance();
-            s_pauseOnBackground = false;
         }
     }
 
@@ -233,11 +223,6 @@ namespace GoogleMobileAds.Api
         public void Show()
         {
             UnityEngine.Debug.Log(Destroyed || !Loaded ? "Ads: " + Kind + " has no ad to show" : "Ads: " + Kind + " shown");
-        }
-
-        public void Hide()
-        {
-            UnityEngine.Debug.Log("Ads: " + Kind + " hidden");
         }
     }
 

@@ -117,12 +117,12 @@ namespace UnityEngine
             if (!behaviour.m_awoken)
             {
                 behaviour.m_awoken = true;
-                CallMessage(behaviour, "Awake", null, false);
+                CallMessage(behaviour, "Awake", null);
             }
             if (behaviour.m_enabled && !behaviour.m_enableCalled && behaviour.m_gameObject.activeInHierarchy)
             {
                 behaviour.m_enableCalled = true;
-                CallMessage(behaviour, "OnEnable", null, false);
+                CallMessage(behaviour, "OnEnable", null);
             }
         }
 
@@ -131,7 +131,7 @@ namespace UnityEngine
             var behaviour = component as MonoBehaviour;
             if (behaviour == null || !behaviour.m_enableCalled) return;
             behaviour.m_enableCalled = false;
-            CallMessage(behaviour, "OnDisable", null, false);
+            CallMessage(behaviour, "OnDisable", null);
         }
 
         // Awake and OnEnable, object by object down the tree, for what has just become active.
@@ -194,7 +194,7 @@ namespace UnityEngine
         }
 
         // Calls a message by name; an IEnumerator result runs as a coroutine, as in Unity.
-        internal static bool CallMessage(MonoBehaviour target, string name, object arg, bool withArg)
+        internal static bool CallMessage(MonoBehaviour target, string name, object arg)
         {
             var method = FindMethod(target.GetType(), name);
             if (method == null) return false;
@@ -224,7 +224,7 @@ namespace UnityEngine
             foreach (var behaviour in LiveBehaviours().ToArray())
             {
                 if (behaviour.isActiveAndEnabled && !behaviour.m_destroyed && filter(behaviour))
-                    CallMessage(behaviour, name, null, false);
+                    CallMessage(behaviour, name, null);
             }
         }
 
@@ -266,7 +266,7 @@ namespace UnityEngine
                 if (behaviour.isActiveAndEnabled && !behaviour.m_started && behaviour.m_awoken)
                 {
                     behaviour.m_started = true;
-                    CallMessage(behaviour, "Start", null, false);
+                    CallMessage(behaviour, "Start", null);
                 }
             }
             Broadcast("Update", b => b.m_started);
@@ -409,7 +409,7 @@ namespace UnityEngine
                 if (behaviour != null)
                 {
                     StopCoroutines(behaviour, c => true);
-                    if (behaviour.m_awoken) CallMessage(behaviour, "OnDestroy", null, false);
+                    if (behaviour.m_awoken) CallMessage(behaviour, "OnDestroy", null);
                 }
                 lock (component.m_gameObject.m_components) component.m_gameObject.m_components.Remove(component);
             }
@@ -423,7 +423,7 @@ namespace UnityEngine
             foreach (var behaviour in go.m_components.OfType<MonoBehaviour>().ToArray())
             {
                 StopCoroutines(behaviour, c => true);
-                if (behaviour.m_awoken) CallMessage(behaviour, "OnDestroy", null, false);
+                if (behaviour.m_awoken) CallMessage(behaviour, "OnDestroy", null);
             }
             if (go.m_transform.m_parent != null) go.m_transform.m_parent.m_children.Remove(go.m_transform);
             foreach (var c in go.m_components) c.m_destroyed = true;
@@ -597,9 +597,9 @@ namespace UnityEngine
         private static void SendTrigger((Collider, Collider) pair, string message)
         {
             foreach (var behaviour in pair.Item1.m_gameObject.m_components.OfType<MonoBehaviour>().ToArray())
-                CallMessage(behaviour, message, pair.Item2, true);
+                CallMessage(behaviour, message, pair.Item2);
             foreach (var behaviour in pair.Item2.m_gameObject.m_components.OfType<MonoBehaviour>().ToArray())
-                CallMessage(behaviour, message, pair.Item1, true);
+                CallMessage(behaviour, message, pair.Item1);
         }
 
         #endregion

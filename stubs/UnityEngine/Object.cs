@@ -147,7 +147,7 @@ namespace UnityEngine
             bool received = false;
             foreach (var behaviour in m_components.OfType<MonoBehaviour>().ToArray())
             {
-                received |= EngineLoop.CallMessage(behaviour, methodName, value, true);
+                received |= EngineLoop.CallMessage(behaviour, methodName, value);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");

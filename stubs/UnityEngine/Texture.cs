@@ -30,15 +30,13 @@ namespace UnityEngine
         // gives it back while no pixels were set since.
         private byte[] m_undecodedPng;
 
-        public TextureFormat format { get; private set; }
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
+        // The format and mip chain only matter on a graphics device: pixels are kept as Color.
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_width = Math.Max(1, width);
             m_height = Math.Max(1, height);
-            format = textureFormat;
             m_pixels = new Color[m_width * m_height];
         }
 
@@ -66,14 +64,14 @@ namespace UnityEngine
             if (IsPng(data) && ReadPngSize(data, out w, out h))
             {
                 Color[] pixels = DecodePng(data, w, h);
-                SetSize(w, h, TextureFormat.RGBA32);
+                SetSize(w, h);
                 m_pixels = pixels ?? new Color[w * h];
                 m_undecodedPng = pixels == null ? (byte[])data.Clone() : null;
                 return true;
             }
             if (ReadJpegSize(data, out w, out h))
             {
-                SetSize(w, h, TextureFormat.RGB24);
+                SetSize(w, h);
                 m_pixels = new Color[w * h];
                 m_undecodedPng = null;
                 return true;
@@ -118,11 +116,10 @@ namespace UnityEngine
             }
         }
 
-        private void SetSize(int w, int h, TextureFormat textureFormat)
+        private void SetSize(int w, int h)
         {
             m_width = w;
             m_height = h;
-            format = textureFormat;
         }
 
         private static bool IsPng(byte[] data)
@@ -327,11 +324,8 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Rect textureRect { get { return rect; } }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-        public Vector4 border { get; private set; }
 
-        // pivot is given as a fraction of the rect; the property reports it in pixels, as Unity does.
+        // Only the texture and rect are kept: nothing reads a sprite's pivot, pixels per unit or border.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0,
             SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default(Vector4))
         {
@@ -350,9 +344,6 @@ namespace UnityEngine
             {
                 texture = texture,
                 rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
-                border = border,
             };
         }
     }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.WWW (Unity is not available here): a GET of an http(s) or file:// URL
 // that starts at construction and runs on a background task. Coroutines can yield it; it keeps them
-// waiting until isDone. With Application.internetReachability set to NotReachable, http(s)
-// requests fail as they would on an offline phone.
+// waiting until the request is done. With Application.internetReachability set to NotReachable,
+// http(s) requests fail as they would on an offline phone.
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -29,23 +28,12 @@ namespace UnityEngine
             Task.Run(() => Fetch(url, offline, m_cancel.Token));
         }
 
-        public bool isDone { get { return m_done; } }
         public override bool keepWaiting { get { return !m_done; } }
 
         // null while running and after a success; the failure message otherwise.
         public string error { get { return m_done ? m_error : null; } }
 
         public byte[] bytes { get { return m_done ? (byte[])m_bytes.Clone() : new byte[0]; } }
-
-        public string text
-        {
-            get
-            {
-                byte[] data = bytes;
-                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(data, skip, data.Length - skip);
-            }
-        }
 
         // A new texture from the downloaded image; data that is not an image gives an 8x8 texture,
         // as Unity does.

@@ -43,7 +43,9 @@ public enum TYPE_PAYMENT
 public enum TYPE_CONTENT
 {
     CHARACTER,
-    ADS, THEME, COIN
+    ADS,
+    THEME,
+    COIN
 }
 
 public enum SELECT_CHARACTER

@@ -244,7 +244,6 @@ public class RunTests
     public void SettingsPauseThePlayAndResumeIt()
     {
         Running();
-        var y = Runner.Find("CharacterLayer").position.y;
         Game.Run("click [Button] Setting");
         Assert.Equal(0f, Time.timeScale);
         var building = UnityEngine.Object.FindObjectsOfType<Building>().First().transform;

@@ -30,9 +30,9 @@ public static class Program
     // Runs one command; gives an error message, or null.
     public static string Command(string line)
     {
-        var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        var argument = line.Substring(parts[0].Length).Trim();
-        switch (parts[0])
+        var verb = line.Split(' ')[0];
+        var argument = line.Substring(verb.Length).Trim();
+        switch (verb)
         {
             case "wait":
                 float seconds;
@@ -70,7 +70,7 @@ public static class Program
                 Console.Write(Show());
                 return null;
             default:
-                return "unknown command " + parts[0];
+                return "unknown command " + verb;
         }
     }
 

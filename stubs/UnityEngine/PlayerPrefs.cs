@@ -52,6 +52,19 @@ namespace UnityEngine
             }
         }
 
+        // The folder that holds PlayerPrefs.json, where the dreamlo stand-in keeps its board too.
+        internal static string Folder
+        {
+            get
+            {
+                lock (s_lock)
+                {
+                    EnsureLoaded();
+                    return s_folder;
+                }
+            }
+        }
+
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(() => s_store.ints, key, defaultValue); }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }

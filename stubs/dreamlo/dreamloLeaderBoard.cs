@@ -1,5 +1,6 @@
-// Stand-in for dreamlo's leaderboard script (dreamlo.com is not reachable here): the board lives in
-// memory on this component. Calls answer one frame later through their callbacks, like a web call,
+// Stand-in for dreamlo's leaderboard script (dreamlo.com is not reachable here): the board is kept
+// in dreamlo.json beside PlayerPrefs.json, read on first use and written after each AddScore that
+// changes it, so it outlives the program as the server's board does. Calls answer one frame later through their callbacks, like a web call,
 // in dreamlo's own formats: a pipe line "name|score|seconds|text|date|rank" (0-based rank) for one
 // player, and {"dreamlo":{"leaderboard":{"entry":[...]}}} with scores as strings, best first, for
 // the board. Names are stored URL-style with '+' for spaces, and a name keeps its best score.
@@ -7,6 +8,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
 
 public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
 {
@@ -20,7 +25,8 @@ public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
         public long order;
     }
 
-    private readonly List<Entry> m_entries = new List<Entry>();
+    private static readonly JsonSerializerOptions s_options = new JsonSerializerOptions { IncludeFields = true };
+    private List<Entry> m_entries;
     private long m_nextOrder;
 
     public void AddScore(string playerName, long totalScore, Action callback)
@@ -30,7 +36,7 @@ public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
             string name = clean(playerName);
             if (name.Length > 0)
             {
-                Entry entry = m_entries.Find(e => e.name == name);
+                Entry entry = entries().Find(e => e.name == name);
                 if (entry == null)
                 {
                     entry = new Entry { name = name, score = totalScore };
@@ -113,11 +119,30 @@ public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
     {
         entry.date = DateTime.Now.ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
         entry.order = m_nextOrder++;
+        Directory.CreateDirectory(PlayerPrefs.Folder);
+        File.WriteAllText(boardPath(), JsonSerializer.Serialize(m_entries, s_options));
+    }
+
+    private List<Entry> entries()
+    {
+        if (m_entries == null)
+        {
+            m_entries = File.Exists(boardPath())
+                ? JsonSerializer.Deserialize<List<Entry>>(File.ReadAllText(boardPath()), s_options)
+                : new List<Entry>();
+            m_nextOrder = m_entries.Count == 0 ? 0 : m_entries.Max(e => e.order) + 1;
+        }
+        return m_entries;
+    }
+
+    private static string boardPath()
+    {
+        return Path.Combine(PlayerPrefs.Folder, "dreamlo.json");
     }
 
     private List<Entry> sortedEntries()
     {
-        List<Entry> sorted = new List<Entry>(m_entries);
+        List<Entry> sorted = new List<Entry>(entries());
         sorted.Sort((a, b) => a.score != b.score ? b.score.CompareTo(a.score) : a.order.CompareTo(b.order));
         return sorted;
     }

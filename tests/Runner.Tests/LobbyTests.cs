@@ -45,7 +45,10 @@ public class LobbyTests
         Assert.Equal("Ann Lee", PlayerPrefs.GetString("UserName"));
 
         Game.Start(folder);
-        Assert.DoesNotContain("[Panel] InputName", Game.Run("show"));
+        var restarted = Game.Run("wait 0.5\nshow");
+        Assert.DoesNotContain("[Panel] InputName", restarted);
+        Assert.Contains("text [Text]Rank: Rank <color=#03B050FF>1</color>", restarted);
+        Assert.Contains("text [Text]HighScore: 0", restarted);
     }
 
     [Fact]

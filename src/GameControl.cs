@@ -235,7 +235,7 @@ public class GameControl : ApiSingleton<GameControl>
             NotifyOnUpdateBlood();
             ApiSingleton<GameControl>.Api.onMoveHazard(true);
             STATE_ACTION_PLAYER sessionNewRun = STATE_ACTION_PLAYER.LOW_JUMP;
-            if (MonoSingleton<RunningManView>.Api.transform.position.x < 0)
+            if (MonoSingleton<RunningManView>.Api.transform.position.x > 0)
             {
                 sessionNewRun = STATE_ACTION_PLAYER.RUN_LEFT;
             }

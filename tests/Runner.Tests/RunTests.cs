@@ -210,9 +210,10 @@ public class RunTests
         for (int keep = 1; keep <= 3; keep++)
         {
             RewardBasedVideoAd.GrantNextReward = true;
+            var side = Math.Sign(Runner.position.x);
             Assert.DoesNotContain("[Panel] KeepMain", Game.Run("click [Button] KeepRunning\nwait 0.5\nshow"));
             Assert.Equal(50, GameModel.Api.BloodCurrent);
-            Assert.Equal(24f, Runner.position.x, 1);
+            Assert.Equal(-24f * side, Runner.position.x, 1);
             Assert.Equal(-10f, Runner.position.y, 1);
             GameControl.Api.AttackDamageToPlayer(100);
             Game.Run(keep < 3 ? "wait 2.5" : "wait 1.5");

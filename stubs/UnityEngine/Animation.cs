@@ -12,36 +12,6 @@ namespace UnityEngine
     {
         public string functionName { get; set; }
         public float time { get; set; }
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
-        public string stringParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
-
-        // Unity picks the value by the receiver's parameter type; here the one value that was set
-        // is passed, and none when none was set (a float or int receiver then gets 0).
-        internal object Argument
-        {
-            get
-            {
-                if (objectReferenceParameter != null)
-                {
-                    return objectReferenceParameter;
-                }
-                if (!string.IsNullOrEmpty(stringParameter))
-                {
-                    return stringParameter;
-                }
-                if (intParameter != 0)
-                {
-                    return intParameter;
-                }
-                if (floatParameter != 0f)
-                {
-                    return floatParameter;
-                }
-                return null;
-            }
-        }
     }
 
     public class AnimationClip : Object
@@ -337,7 +307,7 @@ namespace UnityEngine
             {
                 AnimationEvent evt = events[m_cursor++];
                 m_time = Math.Max(m_time, evt.time);
-                owner.SendMessage(evt.functionName, evt.Argument);
+                owner.SendMessage(evt.functionName, null);
                 if (m_version != version || !m_enabled || !owner.gameObject.activeInHierarchy)
                 {
                     return false;
@@ -358,7 +328,6 @@ namespace UnityEngine
         public WrapMode wrapMode
         {
             get { return m_wrapMode; }
-            set { m_wrapMode = value; }
         }
 
         public AnimationState this[string name]

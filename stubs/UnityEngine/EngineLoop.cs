@@ -243,7 +243,7 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        // One frame: clocks, FixedUpdate and triggers, Start, Update, coroutines, engine
+        // One frame: clocks, fixed steps (FixedUpdate, then triggers), Start, Update, coroutines, engine
         // components, LateUpdate, OnGUI and the deferred Destroy calls.
         public static void Step()
         {
@@ -258,8 +258,8 @@ namespace UnityEngine
             {
                 s_fixedTime -= Time.fixedDeltaTime;
                 Broadcast("FixedUpdate", b => b.m_started);
+                UpdateTriggers();
             }
-            if (Time.deltaTime > 0f) UpdateTriggers();
 
             foreach (var behaviour in LiveBehaviours().ToArray())
             {

@@ -163,11 +163,6 @@ namespace UnityEngine
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
         public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-
-        public override string ToString()
-        {
-            return "(" + Fmt.F(x, 1) + ", " + Fmt.F(y, 1) + ", " + Fmt.F(z, 1) + ")";
-        }
     }
 
     public struct Vector4 : IEquatable<Vector4>
@@ -198,11 +193,6 @@ namespace UnityEngine
         public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
         public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return "(" + Fmt.F(x, 1) + ", " + Fmt.F(y, 1) + ", " + Fmt.F(z, 1) + ", " + Fmt.F(w, 1) + ")";
-        }
     }
 
     public struct Quaternion : IEquatable<Quaternion>
@@ -274,10 +264,6 @@ namespace UnityEngine
                 const double toDeg = 180.0 / Math.PI;
                 return new Vector3(WrapDegrees(ex * toDeg), WrapDegrees(ey * toDeg), WrapDegrees(ez * toDeg));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float WrapDegrees(double angle)
@@ -340,11 +326,6 @@ namespace UnityEngine
         public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return "(" + Fmt.F(x, 1) + ", " + Fmt.F(y, 1) + ", " + Fmt.F(z, 1) + ", " + Fmt.F(w, 1) + ")";
-        }
     }
 
     public static class Mathf
@@ -469,11 +450,6 @@ namespace UnityEngine
         public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
         public override bool Equals(object other) { return other is Color && Equals((Color)other); }
         public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
-
-        public override string ToString()
-        {
-            return "RGBA(" + Fmt.F(r, 3) + ", " + Fmt.F(g, 3) + ", " + Fmt.F(b, 3) + ", " + Fmt.F(a, 3) + ")";
-        }
     }
 
     public struct Color32
@@ -497,11 +473,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
-
-        public override string ToString()
-        {
-            return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
-        }
     }
 
     public struct Rect : IEquatable<Rect>
@@ -519,15 +490,15 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public float x { get { return m_XMin; } set { m_XMin = value; } }
-        public float y { get { return m_YMin; } set { m_YMin = value; } }
-        public float width { get { return m_Width; } set { m_Width = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
+        public float x { get { return m_XMin; } }
+        public float y { get { return m_YMin; } }
+        public float width { get { return m_Width; } }
+        public float height { get { return m_Height; } }
 
-        public float xMin { get { return Math.Min(m_XMin, m_XMin + m_Width); } set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
-        public float yMin { get { return Math.Min(m_YMin, m_YMin + m_Height); } set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
-        public float xMax { get { return Math.Max(m_XMin, m_XMin + m_Width); } set { m_Width = value - m_XMin; } }
-        public float yMax { get { return Math.Max(m_YMin, m_YMin + m_Height); } set { m_Height = value - m_YMin; } }
+        public float xMin { get { return Math.Min(m_XMin, m_XMin + m_Width); } }
+        public float yMin { get { return Math.Min(m_YMin, m_YMin + m_Height); } }
+        public float xMax { get { return Math.Max(m_XMin, m_XMin + m_Width); } }
+        public float yMax { get { return Math.Max(m_YMin, m_YMin + m_Height); } }
 
         public bool Equals(Rect other)
         {
@@ -536,11 +507,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
         public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return "(x:" + Fmt.F(x, 2) + ", y:" + Fmt.F(y, 2) + ", width:" + Fmt.F(width, 2) + ", height:" + Fmt.F(height, 2) + ")";
-        }
     }
 
     public struct Bounds : IEquatable<Bounds>
@@ -554,10 +520,10 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 size { get { return m_Extents * 2f; } }
         public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -583,11 +549,6 @@ namespace UnityEngine
         public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
-
-        public override string ToString()
-        {
-            return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
-        }
     }
 
     public struct LayerMask
@@ -647,17 +608,12 @@ namespace UnityEngine
             m_Direction = direction.normalized;
         }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return m_Origin; } }
+        public Vector3 direction { get { return m_Direction; } }
 
         public Vector3 GetPoint(float distance)
         {
             return m_Origin + m_Direction * distance;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
         }
     }
 
@@ -732,8 +688,8 @@ namespace UnityEngine
             }
         }
 
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
+        public WrapMode preWrapMode { get; } = WrapMode.ClampForever;
+        public WrapMode postWrapMode { get; } = WrapMode.ClampForever;
 
         public int length { get { return m_keys.Count; } }
 

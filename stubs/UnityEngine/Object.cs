@@ -176,7 +176,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+        public string tag { get { return m_gameObject.tag; } }
 
         public bool CompareTag(string tag) { return m_gameObject.tag == tag; }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
 
         private static int s_targetFrameRate = -1;
 
@@ -32,8 +31,6 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("Application.Quit");
-            var handler = quitting;
-            if (handler != null) handler();
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)

@@ -267,7 +267,5 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
             }
         }
-
-        public override string ToString() { return text; }
     }
 }

@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.Resources (Unity is not available here). Assets the scene registers
-// (prefabs, sprites, clips ...) are found first; text files under the Resources folder next to the
-// running assembly (src/Resources is copied there) load as TextAssets, the path given without
-// extension, as in Unity.
+// Stand-in for UnityEngine.Resources (Unity is not available here). Assets given to Register (the
+// tests do; the player's scene registers none) are found first; text files under the Resources
+// folder next to the running assembly (src/Resources is copied there) load as TextAssets, the path
+// given without extension, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;

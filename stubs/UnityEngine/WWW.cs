@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW (Unity is not available here): a GET of an http(s) or file:// URL
 // that starts at construction and runs on a background task. Coroutines can yield it; it keeps them
-// waiting until the request is done. With Application.internetReachability set to NotReachable,
+// waiting until the request is done, and at least until the next frame, as Unity never finishes a
+// request in the frame that starts it. With Application.internetReachability set to NotReachable,
 // http(s) requests fail as they would on an offline phone.
 using System;
 using System.IO;
@@ -16,6 +17,7 @@ namespace UnityEngine
 
         private readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
         private volatile bool m_done;
+        private readonly int m_frame = Time.frameCount;
         private byte[] m_bytes = new byte[0];
         private string m_error;
 
@@ -28,7 +30,7 @@ namespace UnityEngine
             Task.Run(() => Fetch(url, offline, m_cancel.Token));
         }
 
-        public override bool keepWaiting { get { return !m_done; } }
+        public override bool keepWaiting { get { return !m_done || Time.frameCount == m_frame; } }
 
         // null while running and after a success; the failure message otherwise.
         public string error { get { return m_done ? m_error : null; } }

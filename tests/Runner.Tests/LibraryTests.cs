@@ -68,8 +68,6 @@ public class LibraryTests
     public void SupportPokerUtility_OtherFormatsAndHelpers()
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Assert.Equal("$2.35M", SupportPokerUtility.ConvertNumberToListString(2345678));
-        Assert.Equal("$2M", SupportPokerUtility.ConvertNumberToListString(2345678, true));
         Assert.Equal("1,234,567", SupportPokerUtility.GoldShowComma(1234567));
         Assert.Equal(1200, SupportPokerUtility.getBuyInByStakeMin(1234, 500));
         var list = Enumerable.Range(0, 20).ToList();

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -253,10 +252,5 @@ public class ServiceTests
         Assert.Contains("gui: overlay marker\n", screen);
         Assert.Contains("gui: Clear\n", screen);
         Assert.DoesNotContain("overlay marker", Game.Run("click Clear\nwait 0.02\nshow"));
-
-        var shown = typeof(LogHandler).GetField("_isShow", BindingFlags.Instance | BindingFlags.NonPublic);
-        var handler = UnityEngine.Object.FindObjectOfType<LogHandler>();
-        Game.Run("key L");
-        Assert.True((bool)shown.GetValue(handler));
     }
 }

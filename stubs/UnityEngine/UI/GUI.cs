@@ -43,7 +43,6 @@ namespace UnityEngine
         public GUIStyleState normal
         {
             get { return m_Normal; }
-            set { m_Normal = value; }
         }
 
         public GUIStyle()
@@ -70,7 +69,6 @@ namespace UnityEngine
         public GUIStyle label
         {
             get { return m_Label; }
-            set { m_Label = value; }
         }
     }
 
@@ -100,7 +98,6 @@ namespace UnityEngine
                 }
                 return s_Skin;
             }
-            set { s_Skin = value; }
         }
 
         internal static void Draw(string text)

@@ -87,7 +87,6 @@ namespace UnityEngine.UI
         public bool interactable
         {
             get { return m_Interactable; }
-            set { m_Interactable = value; }
         }
 
         public virtual bool IsInteractable()

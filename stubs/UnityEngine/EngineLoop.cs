@@ -243,8 +243,8 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
-        // One frame: clocks, fixed steps (FixedUpdate, then triggers), Start, Update, coroutines, engine
-        // components, LateUpdate, OnGUI and the deferred Destroy calls.
+        // One frame: clocks, fixed steps (FixedUpdate, then triggers), Start, Update, coroutines,
+        // engine components, LateUpdate, OnGUI and the deferred Destroy calls.
         public static void Step()
         {
             Time.frameCount++;

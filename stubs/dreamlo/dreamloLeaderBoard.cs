@@ -1,9 +1,10 @@
 // Stand-in for dreamlo's leaderboard script (dreamlo.com is not reachable here): the board is kept
 // in dreamlo.json beside PlayerPrefs.json, read on first use and written after each AddScore that
-// changes it, so it outlives the program as the server's board does. Calls answer one frame later through their callbacks, like a web call,
-// in dreamlo's own formats: a pipe line "name|score|seconds|text|date|rank" (0-based rank) for one
-// player, and {"dreamlo":{"leaderboard":{"entry":[...]}}} with scores as strings, best first, for
-// the board. Names are stored URL-style with '+' for spaces, and a name keeps its best score.
+// changes it, so it outlives the program as the server's board does. Calls answer one frame later
+// through their callbacks, like a web call, in dreamlo's own formats: a pipe line
+// "name|score|seconds|text|date|rank" (0-based rank) for one player, and
+// {"dreamlo":{"leaderboard":{"entry":[...]}}} with scores as strings, best first, for the board.
+// Names are stored URL-style with '+' for spaces, and a name keeps its best score.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,6 +116,7 @@ public class dreamloLeaderBoard : MonoSingleton<dreamloLeaderBoard>
         reply();
     }
 
+    // Dates and orders an added or raised entry, and saves the board.
     private void stamp(Entry entry)
     {
         entry.date = DateTime.Now.ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);

@@ -130,9 +130,9 @@ public class AnimationManager : MonoBehaviour
         AnimationConfig configAnim = CharacterAnimationConfig.Api.GetAnimationConfigCharacterCurrent();
         m_speedNameCurrent = configAnim.RunAnimName;
         // The run clip starts at two thirds of the configured speed, so 1.5 gives 1.0, and is then
-        // tweened up.
+        // tweened up from there.
         PlayAnimationName(m_speedNameCurrent, configAnim.RunSpeedAnim * 2f / 3f);
-        doIncreaseSpeedRunAnim(1f, configAnim.RunSpeedAnim);
+        doIncreaseSpeedRunAnim(configAnim.RunSpeedAnim * 2f / 3f, configAnim.RunSpeedAnim);
     }
 
     /// <summary>

@@ -29,8 +29,9 @@ public class BlackBackGroundUI : MonoBehaviour {
         if (isEnable)
         {
             gameObject.SetActive(true);
-            // The fade in is not cancelled here, so an early request to fade out runs alongside
-            // it.
+            // A fade out still running is cancelled, so its end does not hide the background
+            // again. A later fade out does not cancel this fade in and runs alongside it.
+            LeanTween.cancel(gameObject);
             LeanTween.alpha(rect, 1, 1f);
         }
         else

@@ -40,6 +40,16 @@ public class CharacterEffectManager : MonoBehaviour
         SkillControl.Api.OnCharacterExitMagnet += OnCharacterExitMagnet;
     }
 
+    private void OnDestroy()
+    {
+        GameControl.Api.onCollectGold -= OnCollectGold;
+        SkillControl.Api.OnCharacterPoison -= OnCharacterPoison;
+        SkillControl.Api.OnCharacterEnterShield -= OnCharacterEnterShield;
+        SkillControl.Api.OnCharacterExitShield -= OnCharacterExitShield;
+        SkillControl.Api.OnCharacterEnterMagnet -= OnCharacterEnterMagnet;
+        SkillControl.Api.OnCharacterExitMagnet -= OnCharacterExitMagnet;
+    }
+
     private void OnCharacterPoison()
     {
         // A new poison hit restarts the effect instead of running two coroutines that would each

@@ -11,6 +11,11 @@ public class CharacterInfoUI : MonoSingleton<CharacterInfoUI>
         ApiSingleton<GameControl>.Api.OnUpdateIndexOfUser += OnUpdateIndexOfUser;
     }
 
+    private void OnDestroy()
+    {
+        ApiSingleton<GameControl>.Api.OnUpdateIndexOfUser -= OnUpdateIndexOfUser;
+    }
+
     /// <summary>
     /// Submits the high score, then reads back this user's entry once the submit completes.
     /// </summary>
@@ -48,7 +53,13 @@ public class CharacterInfoUI : MonoSingleton<CharacterInfoUI>
         {
             this.m_txtHighScores.text = SupportPokerUtility.GoldShowComma(MonoSingleton<GameModel>.Api.HighScore);
         }
-        // This parse is outside the try block, so a malformed last field throws.
-        this.m_txtRankIndex.text = "Rank <color=#03B050FF>" + (int.Parse(param[param.Length - 1]) + 1) + "</color>";
+        // A last field that is not a rank (an error text) is answered as a failed lookup.
+        int rankIndex;
+        if (!int.TryParse(param[param.Length - 1], out rankIndex))
+        {
+            callbackError();
+            return;
+        }
+        this.m_txtRankIndex.text = "Rank <color=#03B050FF>" + (rankIndex + 1) + "</color>";
     }
 }

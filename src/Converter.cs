@@ -67,12 +67,16 @@ public static class Converter
     /// <param name="gold">Gold.</param>
     public static string ConvertGoldToShortString(long gold)
     {
-        // Only zero returns "0". Values from 1 to 999 and negative values give an empty string.
+        // Values from 0 to 999 are shown whole; a negative value is its size shortened, after a minus.
+        if (gold < 0)
+        {
+            return "-" + ConvertGoldToShortString(-gold);
+        }
         if (gold == 0)
         {
             return "0";
         }
-        string showNumber = string.Empty;
+        string showNumber = gold.ToString();
 
         if (gold >= 1000000000)
         {

@@ -43,12 +43,11 @@ public class EffectShowPopup : MonoBehaviour
         // Steps are per frame, not per second, so real duration depends on frame rate.
         yield return null;
         {
-            // With 0.3 s and 0.02 s steps this is 10; the loop runs 11 frames, overshooting y
-            // toward 1.05.
+            // With 0.3 s and 0.02 s steps this is 10; the loop runs 10 frames, growing y to 1.05.
             float count = TIME_EFFECT * 2 / 3 / TIME_DELTA;
             float offsetScale = (1.05f - transform.localScale.y) / count;
             float countSize = 0;
-            while (countSize <= count)
+            while (countSize < count)
             {
                 countSize++;
                 transform.localScale += offsetScale * Vector3.up;
@@ -56,11 +55,11 @@ public class EffectShowPopup : MonoBehaviour
             }
         }
         {
-            // 0.3 / 3 / 0.02 = 5 steps, run 6 times, settling y back toward 1.
+            // 0.3 / 3 / 0.02 = 5 steps, settling y back to 1.
             float count = TIME_EFFECT / 3 / TIME_DELTA;
             float offsetScale = (1 - transform.localScale.y) / count;
             float countSize = 0;
-            while (countSize <= count)
+            while (countSize < count)
             {
                 countSize++;
                 transform.localScale += offsetScale * Vector3.up;
@@ -87,7 +86,7 @@ public class EffectShowPopup : MonoBehaviour
             float count = TIME_EFFECT / 3 / TIME_DELTA;
             float offsetScale = (1.1f - transform.localScale.y) / count;
             float countSize = 0;
-            while (countSize <= count)
+            while (countSize < count)
             {
                 countSize++;
                 transform.localScale += offsetScale * Vector3.up;
@@ -95,11 +94,11 @@ public class EffectShowPopup : MonoBehaviour
             }
         }
         {
-            // About 3.3 steps; the loop runs 4 frames while shrinking y toward 0.
-            float count = TIME_EFFECT * 2 / 3 / 3 / TIME_DELTA;
+            // About 3.3, rounded to 3 steps, shrinking y to 0.
+            float count = Mathf.RoundToInt(TIME_EFFECT * 2 / 3 / 3 / TIME_DELTA);
             float offsetScale = (0 - transform.localScale.y) / count;
             float countSize = 0;
-            while (countSize <= count)
+            while (countSize < count)
             {
                 countSize++;
                 transform.localScale += offsetScale * Vector3.up;

@@ -32,7 +32,7 @@ public class FPSDisplay : MonoBehaviour
     {
         // Summing 1/deltaTime per frame averages instantaneous rates; timeScale zero adds nothing
         // while paused.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
     }
 

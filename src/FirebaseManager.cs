@@ -71,7 +71,7 @@ public class FirebaseManager : MonoSingleton<FirebaseManager>
                       "Could not resolve all Firebase dependencies: " + dependencyStatus);
                     Application.Quit();
                 }
-            });
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
         }
         else
         {
@@ -122,7 +122,8 @@ public class FirebaseManager : MonoSingleton<FirebaseManager>
     }
     /// <summary>
     /// Fetches every 10 seconds for as long as this object lives. Ad requests begin only once, 1
-    /// second after the first fetch is started.
+    /// second after the first fetch is started or later, when its values are copied. Copying runs
+    /// on the main thread.
     /// </summary>
     public IEnumerator fetch()
     {
@@ -140,7 +141,7 @@ public class FirebaseManager : MonoSingleton<FirebaseManager>
             
             System.Threading.Tasks.Task fetchTask =
               FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            fetchTask.ContinueWith(task =>
+            var applyTask = fetchTask.ContinueWith(task =>
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {
@@ -155,11 +156,13 @@ public class FirebaseManager : MonoSingleton<FirebaseManager>
                 // activated values, or the defaults, are copied into the models again.
                 FirebaseRemoteConfig.ActivateFetched();
                 RefrectProperties();
-            });
-            // isRequest makes BeginRequest run only on the first pass of the loop.
+            }, System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
+            // isRequest makes BeginRequest run only on the first pass of the loop, once the
+            // values of the first fetch are copied.
             if (!isRequest) {
                 isRequest = true;
                 yield return new WaitForSeconds(1);
+                while (!applyTask.IsCompleted) yield return null;
                 GoogleMobileAdsDemoScript.Api.BeginRequest();
             }
             yield return new WaitForSeconds(10);

@@ -1,7 +1,9 @@
 using System;
 using I2.Loc;
 using UniRx;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 using Firebase;
 using Firebase.RemoteConfig;
@@ -46,7 +47,7 @@ public class GenerateFirebase : MonoBehaviour
         DependencyStatus dependencyStatus = FirebaseApp.CheckDependencies();
         if (dependencyStatus != DependencyStatus.Available)
         {
-            // The continuation may run off the main thread, and it starts a coroutine from there.
+            // The continuation runs on the main thread, where it may start a coroutine.
             FirebaseApp.FixDependenciesAsync().ContinueWith(task =>
             {
                 dependencyStatus = FirebaseApp.CheckDependencies();
@@ -63,7 +64,7 @@ public class GenerateFirebase : MonoBehaviour
                     // With Firebase unavailable the app quits rather than running without config.
                     Application.Quit();
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
         else
         {
@@ -106,7 +107,7 @@ public class GenerateFirebase : MonoBehaviour
 
 
             var fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            fetchTask.ContinueWith(task =>
+            var applyTask = fetchTask.ContinueWith(task =>
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {
@@ -120,14 +121,15 @@ public class GenerateFirebase : MonoBehaviour
                 // values are the last active ones or the defaults.
                 FirebaseRemoteConfig.ActivateFetched();
                 RefrectProperties();
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
-            // BeginRequest runs once, one second after the first fetch starts, which may be before
-            // the fetched values are applied.
+            // BeginRequest runs once, one second after the first fetch starts or later, once the
+            // fetched values are applied on the main thread.
             if (!isRequest)
             {
                 isRequest = true;
                 yield return new WaitForSeconds(1f);
+                while (!applyTask.IsCompleted) yield return null;
                 GoogleMobileAdsDemoScript.Api.BeginRequest();
 
             }

@@ -46,5 +46,6 @@ public abstract class ImageDownload : MonoSingleton<ImageDownload>
                 dicImage.Add(key, temp);
             }
         }
+        www.Dispose();
     }
 }

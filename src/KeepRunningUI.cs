@@ -45,6 +45,12 @@ public class KeepRunningUI : MonoBehaviour
         ApiSingleton<GameControl>.Api.OnUpdateScore += OnUpdateScore;
     }
 
+    private void OnDestroy()
+    {
+        ApiSingleton<GameControl>.Api.OnKeepRunning -= OnKeepRunning;
+        ApiSingleton<GameControl>.Api.OnUpdateScore -= OnUpdateScore;
+    }
+
     private void OnUpdateScore(long score)
     {
         m_txtScore.text = "SCORE <color=#03B050FF>" + SupportPokerUtility.GoldShowComma(score) + "</color>";

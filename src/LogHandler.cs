@@ -35,17 +35,26 @@ public class LogHandler : MonoBehaviour
     void HandleLog(string logString, string stackTrace, LogType type)
     {
         // Every message and its stack trace are appended, and the text keeps growing until Clear
-        // is pressed.
-        _output = _output + logString + "\n";
-        _output = _output + stackTrace + "\n";
+        // is pressed. Messages come from any thread, so the text changes under a lock.
+        lock (_outputLock)
+        {
+            _output = _output + logString + "\n";
+            _output = _output + stackTrace + "\n";
+        }
     }
 
     private string _output = string.Empty;
+    private readonly object _outputLock = new object();
     private Vector2 _scrollPosition = Vector2.zero;
     private bool _isShow = false;
 
     public void OnGUI()
     {
+        // Drawn only while shown: key L switches it, setShowLog shows it.
+        if (!_isShow)
+        {
+            return;
+        }
         // The area starts 50 px down to leave room for the Clear button at the top right.
         GUILayout.BeginArea(new Rect(20, 50, Screen.width - 20, Screen.height - 70));
         _scrollPosition = GUILayout.BeginScrollView(_scrollPosition,
@@ -57,7 +66,10 @@ public class LogHandler : MonoBehaviour
         GUILayout.EndArea();
         if (GUI.Button(new Rect(Screen.width - 100, 0, 100, 50), "Clear"))
         {
-            _output = string.Empty;
+            lock (_outputLock)
+            {
+                _output = string.Empty;
+            }
         }
     }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ObjectPool
 {
-	public List<Transform> pool;
+	public List<Transform> pool = new List<Transform>();
 
 	GameObject _prefab;
 

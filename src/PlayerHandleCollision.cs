@@ -25,8 +25,7 @@ public class PlayerHandleCollision : MonoBehaviour
 
 	private void registerAction()
 	{
-		// Subscriptions are never removed, since OnDestroy is empty, so GameControl keeps a
-		// reference to this component after it is destroyed.
+		// OnDestroy removes these subscriptions again.
 		ApiSingleton<GameControl>.Api.onCallPlayerAction += onCallPlayerAction;
 		ApiSingleton<GameControl>.Api.onFreeAction += onFreeAction;
 		ApiSingleton<GameControl>.Api.onPlayerDeath += onPlayerDeath;
@@ -37,7 +36,11 @@ public class PlayerHandleCollision : MonoBehaviour
 
 	private void OnDestroy()
 	{
-
+		ApiSingleton<GameControl>.Api.onCallPlayerAction -= onCallPlayerAction;
+		ApiSingleton<GameControl>.Api.onFreeAction -= onFreeAction;
+		ApiSingleton<GameControl>.Api.onPlayerDeath -= onPlayerDeath;
+		ApiSingleton<GameControl>.Api.OnRestartRunGame -= OnRestartRunGame;
+		ApiSingleton<GameControl>.Api.onStartRunOnBuilding -= onStartRunOnBuilding;
 	}
 
 

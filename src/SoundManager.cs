@@ -24,6 +24,8 @@ public class SoundManager : MonoSingleton<SoundManager>
     private string m_soundPlayCurrent;
     private bool m_soundPlayLoop;
     private List<string> m_soundList;
+    private Coroutine m_playListCoroutine;
+    private bool m_isPauseBg;
 
     private string EFFECT = "effect";
     private string SOUND = "sound";
@@ -192,9 +194,10 @@ public class SoundManager : MonoSingleton<SoundManager>
     public void PlayBg(string sound, bool isLoop , bool isPlayList = false)
     {
         // The track and loop flag are stored even while disabled, so resumeBg can start them
-        // later.
+        // later instead of a track that was paused.
         m_soundPlayCurrent = sound;
         m_soundPlayLoop = isLoop;
+        m_isPauseBg = false;
         if (audioSource != null && _isMuteSound)
         {
             if (audioSource.isPlaying)
@@ -216,18 +219,24 @@ public class SoundManager : MonoSingleton<SoundManager>
 
             }
         }
-        // Playlist mode starts a coroutine that picks the next track when the current one ends.
+        // Playlist mode starts a coroutine that picks the next track when the current one ends,
+        // in place of the one already running.
         if (isPlayList)
         {
-            StartCoroutine(doPlayList());
+            if (m_playListCoroutine != null)
+            {
+                StopCoroutine(m_playListCoroutine);
+            }
+            m_playListCoroutine = StartCoroutine(doPlayList());
         }
     }
 
     private IEnumerator doPlayList()
     {
-        // Waits one frame so isPlaying reflects the clip that was just started.
+        // Waits one frame so isPlaying reflects the clip that was just started. A track paused by
+        // turning sound off has not ended.
         yield return null;
-        while (audioSource.isPlaying)
+        while (audioSource.isPlaying || m_isPauseBg)
         {
             yield return null;
         }
@@ -243,7 +252,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             if (audioSource.isPlaying)
             {
                 audioSource.Pause();
-
+                m_isPauseBg = true;
             }
         }
 
@@ -254,8 +263,9 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         if (audioSource != null)
         {
-            if (audioSource.isPlaying)
+            if (audioSource.isPlaying || m_isPauseBg)
             {
+                m_isPauseBg = false;
                 audioSource.UnPause();
             }
             else

@@ -48,14 +48,11 @@ public class TopCanvasUI : MonoBehaviour
         ApiSingleton<GameControl>.Api.onPlayerDeathTest += onPlayerDeathTest;
     }
 
-    /// <summary>
-    /// onPlayerDeathTest is not removed here and still points at this component after it is
-    /// destroyed.
-    /// </summary>
     private void OnDestroy()
     {
         ApiSingleton<GameControl>.Api.onUpdateGoldCurrent -= onUpdateGoldCurrent;
         ApiSingleton<GameControl>.Api.OnActiveUIPanelTop -= OnActiveUIPanelTop;
+        ApiSingleton<GameControl>.Api.onPlayerDeathTest -= onPlayerDeathTest;
     }
 
 

@@ -27,6 +27,13 @@ public class TutorialManager : MonoSingleton<TutorialManager>
         gameObject.SetActive(false);
     }
 
+    private void OnDestroy()
+    {
+        ApiSingleton<GameControl>.Api.OnStartTutorial -= OnStartTutorial;
+        ApiSingleton<GameControl>.Api.OnResetStateTutorial -= OnResetStateTutorial;
+        ApiSingleton<GameControl>.Api.OnExitTutorial -= OnExitTutorial;
+    }
+
     private void OnExitTutorial()
     {
         IsPlayingTutorial = false;

@@ -28,13 +28,14 @@ public class WorldManager : MonoSingleton<WorldManager>
     }
 
     private void onBackToLobby() {
+        StopAllCoroutines ();
         m_Lobby.SetActive (true);
     }
 
     void onStartGame (CHARACTER_TYPE typeHero)
     {
         // Lobby stays visible for one second after play starts; a back-to-lobby call inside that
-        // second is undone when the coroutine fires.
+        // second stops the coroutine.
         StartCoroutine (doDisableLobby ());
     }
 

@@ -1,12 +1,15 @@
 // Stand-in for the Unity engine's player loop (Unity is not available here): the scene registry,
 // Awake/OnEnable/Start/Update/LateUpdate/FixedUpdate/OnGUI/OnDisable/OnDestroy messages found by
-// name, coroutines, deferred Destroy, Instantiate and trigger events. The host program
+// name, coroutines, deferred Destroy, Instantiate, trigger events and the main thread's
+// SynchronizationContext (work posted to it runs in the frame, after Update). The host program
 // (player/) builds the scene between BeginLoad and EndLoad and then calls Step once a frame.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -19,6 +22,7 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly MainThreadContext s_context = new MainThreadContext();
         private static int s_loading;
         private static float s_fixedTime;
 
@@ -62,6 +66,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_destroyQueue.Clear();
             s_contacts.Clear();
+            s_context.m_posted.Clear();
             s_loading = 0;
             s_fixedTime = 0f;
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
@@ -247,6 +252,14 @@ namespace UnityEngine
         // engine components, LateUpdate, OnGUI and the deferred Destroy calls.
         public static void Step()
         {
+            var outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(s_context);
+            try { Frame(); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
+        }
+
+        private static void Frame()
+        {
             Time.frameCount++;
             Time.unscaledDeltaTime = Time.FrameTime;
             Time.unscaledTime += Time.FrameTime;
@@ -270,6 +283,7 @@ namespace UnityEngine
                 }
             }
             Broadcast("Update", b => b.m_started);
+            s_context.RunPosted();
             RunCoroutines();
             foreach (var go in Snapshot().Where(g => g.activeInHierarchy).ToArray())
             {
@@ -286,6 +300,28 @@ namespace UnityEngine
             // A frame here takes far less than 1/60 s of real time: work queued to other threads
             // (Task continuations) gets the time a real frame would give it.
             System.Threading.SpinWait.SpinUntil(() => System.Threading.ThreadPool.PendingWorkItemCount == 0, 100);
+        }
+
+        // Scripts see this as SynchronizationContext.Current during a frame, as in Unity: work
+        // posted to it from any thread runs on the frame's thread.
+        private sealed class MainThreadContext : SynchronizationContext
+        {
+            internal readonly ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>> m_posted = new ConcurrentQueue<KeyValuePair<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                m_posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(callback, state));
+            }
+
+            internal void RunPosted()
+            {
+                KeyValuePair<SendOrPostCallback, object> work;
+                for (int count = m_posted.Count; count > 0 && m_posted.TryDequeue(out work); count--)
+                {
+                    try { work.Key(work.Value); }
+                    catch (Exception e) { ExceptionCount++; Debug.LogException(e); }
+                }
+            }
         }
 
         #endregion

@@ -92,6 +92,8 @@ public class LibraryTests
 
     [Theory]
     [InlineData(0L, "0")]
+    [InlineData(999L, "999")]
+    [InlineData(-2350000L, "-2m350k")]
     [InlineData(1999L, "1k")]
     [InlineData(1000000L, "1m")]
     [InlineData(2350000L, "2m350k")]
@@ -171,6 +173,9 @@ public class LibraryTests
         pool.Add(got);
         Assert.False(got.gameObject.activeSelf);
         Assert.Same(got, pool.Get());
+        var empty = new ObjectPool(prefab, layer, 0);
+        Assert.Equal((layer, true), (empty.Get().parent, empty.Get().gameObject.activeSelf));
+        empty.Clear();
     }
 
     [Fact]

@@ -257,6 +257,20 @@ public class RunTests
     }
 
     [Fact]
+    public void DestroyedScriptsLeaveTheGameAndSkillEvents()
+    {
+        Running();
+        var parts = new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<CharacterEffectManager>(true), UnityEngine.Object.FindObjectOfType<TopCanvasUI>(true),
+            TutorialManager.Api, UnityEngine.Object.FindObjectOfType<KeepRunningUI>(true), CharacterInfoUI.Api, UnityEngine.Object.FindObjectOfType<PlayerHandleCollision>(true) };
+        foreach (var part in parts) UnityEngine.Object.Destroy(part);
+        Game.Run("wait 0.1");
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        var handlers = new object[] { GameControl.Api, SkillControl.Api }.SelectMany(api => api.GetType().GetFields(flags).Select(f => f.GetValue(api)))
+            .OfType<Delegate>().SelectMany(d => d.GetInvocationList());
+        Assert.DoesNotContain(handlers, h => parts.Contains(h.Target));
+    }
+
+    [Fact]
     public void EveryRunStartsAtTheSameSpeed()
     {
         Running();

@@ -36,8 +36,8 @@ public class ServiceTests
         private void Add(string text, string stackTrace, LogType type) { lock (m_lines) m_lines.Add(text); }
     }
 
-    // Runs frames until the condition holds (downloads and the fetch's continuation run on other
-    // threads), for at most ten seconds of real time.
+    // Runs frames until the condition holds (downloads run on other threads), for at most ten
+    // seconds of real time.
     private static void Until(Func<bool> condition, string what)
     {
         for (var start = DateTime.UtcNow; !condition(); Thread.Sleep(5))
@@ -47,8 +47,8 @@ public class ServiceTests
         }
     }
 
-    // The fetch's continuation copies remote config on a worker thread; ads begin one game
-    // second after the fetch with the ids it copied, so a test waits for it without frames.
+    // The fetch's continuation copies remote config in the first frames; ads begin one game
+    // second after the fetch with the ids it copied.
     private static void StartCopied()
     {
         Game.Start();
@@ -246,11 +246,14 @@ public class ServiceTests
         Game.Start();
         Game.Run("wait 3");
         Debug.Log("overlay marker");
-        var screen = Game.Run("wait 0.02\nshow");
-        Assert.Contains("gui: 16.7 ms (60 fps)\n", screen);
-        Assert.Contains("gui: 60.0 FPS\n", screen);
+        var hidden = Game.Run("wait 0.02\nshow");
+        Assert.Contains("gui: 16.7 ms (60 fps)\n", hidden);
+        Assert.Contains("gui: 60.0 FPS\n", hidden);
+        Assert.DoesNotContain("overlay marker", hidden);
+        var screen = Game.Run("key L\nwait 0.02\nshow");
         Assert.Contains("gui: overlay marker\n", screen);
         Assert.Contains("gui: Clear\n", screen);
         Assert.DoesNotContain("overlay marker", Game.Run("click Clear\nwait 0.02\nshow"));
+        Assert.DoesNotContain("gui: Clear", Game.Run("key L\nwait 0.02\nshow"));
     }
 }

@@ -67,7 +67,8 @@ public static class Converter
     /// <param name="gold">Gold.</param>
     public static string ConvertGoldToShortString(long gold)
     {
-        // Values from 0 to 999 are shown whole; a negative value is its size shortened, after a minus.
+        // Values from 0 to 999 are shown whole; a negative value is its size shortened, after a
+        // minus.
         if (gold < 0)
         {
             return "-" + ConvertGoldToShortString(-gold);

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Single is 0 and the default; reordering changes stored integers.
 /// </summary>
-public enum a2_OpenSceneMode
+public enum OpenSceneMode
 {
     Single,
     Additive,

@@ -228,12 +228,12 @@ public class MapGenerate : MonoSingleton<MapGenerate>
 
     public void RemoveBuilding()
     {
-        foreach (Transform transform1 in buildingLayer)
+        foreach (Transform child in buildingLayer)
         {
 
-            if (transform1 != null)
+            if (child != null)
             {
-                Object.Destroy(transform1.gameObject);
+                Object.Destroy(child.gameObject);
             }
         }
     }
@@ -337,23 +337,23 @@ public class MapGenerate : MonoSingleton<MapGenerate>
     /// </summary>
     void setParentPosition()
     {
-        Vector3 z = new Vector3(0, m_beginCreateBuilding.y, m_beginCreateBuilding.z);
-        Arch.position = z;
-        ArchFull.position = z;
-        this.Bandage.position = z;
-        this.Building.position = z;
-        this.Chop.position = z;
-        this.Cylinder.position = z;
-        Door.position = z;
-        Minnor.position = z;
-        NewPipe.position = z;
-        this.Stairs.position = z;
-        this.Torus.position = z;
-        parentMapGold.position = z;
-        parentMinner.position = z;
-        panelBandage.position = z;
-        panelMystery.position = z;
-        wallLayer.position = z;
+        Vector3 parentPosition = new Vector3(0, m_beginCreateBuilding.y, m_beginCreateBuilding.z);
+        Arch.position = parentPosition;
+        ArchFull.position = parentPosition;
+        this.Bandage.position = parentPosition;
+        this.Building.position = parentPosition;
+        this.Chop.position = parentPosition;
+        this.Cylinder.position = parentPosition;
+        Door.position = parentPosition;
+        Minnor.position = parentPosition;
+        NewPipe.position = parentPosition;
+        this.Stairs.position = parentPosition;
+        this.Torus.position = parentPosition;
+        parentMapGold.position = parentPosition;
+        parentMinner.position = parentPosition;
+        panelBandage.position = parentPosition;
+        panelMystery.position = parentPosition;
+        wallLayer.position = parentPosition;
     }
 
     /// <summary>
@@ -589,8 +589,7 @@ public class MapGenerate : MonoSingleton<MapGenerate>
 
         var distanceDifficult = MonoSingleton<Difficult>.Api.getDifficultFollowDistance(CurrentDistanceMove);
         var mapFillter = findMapDifficult(distanceDifficult);
-        int index = mapFillter.RandomMap();
-        return MainMapDatas[index];
+        return MainMapDatas[mapFillter.RandomMap()];
     }
 
     /// <summary>
@@ -776,8 +775,7 @@ public class MapGenerate : MonoSingleton<MapGenerate>
                         // Everything after the first character is parsed as the height scale, e.g.
                         // "p3" gives a y scale of 3. A value with no digits after 'p' makes
                         // int.Parse throw and stops the rest of the template.
-                        string s = cell.Value.Substring(1, cell.Value.Length - 1);
-                        int scale = int.Parse(s);
+                        int scale = int.Parse(cell.Value.Substring(1, cell.Value.Length - 1));
                         mirror.transform.localScale = side * new Vector3(1, scale, 1);
 
                         if (mirror != null)
@@ -916,8 +914,8 @@ public class MapGenerate : MonoSingleton<MapGenerate>
                     }
                 case 'u':
                     {
-                        Transform stairs = m_hazardPools.Spawn(m_torusPrefab.name, this.Torus);
-                        stairs.name = "Stairs " + cell.Row + "," + cell.Col;
+                        Transform torus = m_hazardPools.Spawn(m_torusPrefab.name, this.Torus);
+                        torus.name = "Stairs " + cell.Row + "," + cell.Col;
 
                         BUILDING_SIDE buildingSide = cell.Col >= mapCurrent.MapCol / 2 ? BUILDING_SIDE.RIGHT : BUILDING_SIDE.LEFT;
 
@@ -934,28 +932,28 @@ public class MapGenerate : MonoSingleton<MapGenerate>
                             side = -1;
                         }
 
-                        stairs.localPosition = beginPosition + new Vector2((cell.Col + disXPointCreate) * offsetX, -(cell.Row + disXPointCreate) * offsetY);
-                        stairs.localScale = side * Vector3.right + new Vector3(0, 1, 1);
+                        torus.localPosition = beginPosition + new Vector2((cell.Col + disXPointCreate) * offsetX, -(cell.Row + disXPointCreate) * offsetY);
+                        torus.localScale = side * Vector3.right + new Vector3(0, 1, 1);
 
-                        if (stairs != null)
+                        if (torus != null)
                         {
-                            stairs.GetComponent<Torus>().Init(beginPointCreate, m_endCreateBuilding, BUILDING_SIDE.NONE);
+                            torus.GetComponent<Torus>().Init(beginPointCreate, m_endCreateBuilding, BUILDING_SIDE.NONE);
                         }
-                        listTemplate.Add(stairs);
+                        listTemplate.Add(torus);
                         break;
                     }
                 case 'w':
                     {
-                        Wall stairs = m_hazardPools.Spawn(m_wallPrefabs.name, wallLayer).GetComponent<Wall>();
-                        stairs.name = "Wall " + cell.Row + "," + cell.Col;
+                        Wall wall = m_hazardPools.Spawn(m_wallPrefabs.name, wallLayer).GetComponent<Wall>();
+                        wall.name = "Wall " + cell.Row + "," + cell.Col;
 
-                        stairs.transform.localPosition = beginPosition + new Vector2((cell.Col + 0.5f) * offsetX, -(cell.Row + 0.5f) * offsetY);
+                        wall.transform.localPosition = beginPosition + new Vector2((cell.Col + 0.5f) * offsetX, -(cell.Row + 0.5f) * offsetY);
 
-                        if (stairs != null)
+                        if (wall != null)
                         {
-                            stairs.Init(beginPointCreate, m_endCreateBuilding, BUILDING_SIDE.NONE);
+                            wall.Init(beginPointCreate, m_endCreateBuilding, BUILDING_SIDE.NONE);
                         }
-                        listTemplate.Add(stairs.transform);
+                        listTemplate.Add(wall.transform);
                         break;
                     }
             }

@@ -87,8 +87,7 @@ public class BloodUI : MonoBehaviour
         {
             ratioBlood = 1;
         }
-        Color colorBlood = Color.Lerp(m_minBloodColor, m_maxBloodColor, ratioBlood);
-        m_bloodFill.color = colorBlood;
+        m_bloodFill.color = Color.Lerp(m_minBloodColor, m_maxBloodColor, ratioBlood);
     }
 
 }

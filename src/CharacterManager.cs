@@ -102,8 +102,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
         var characterResource = GetCharacterResource(type);
         Assert.True(characterResource != null, "characterResource " + type + " is null");
         // Every call creates a new instance, and the caller owns it and must parent or destroy it.
-        var character = (Instantiate(characterResource.prefab) as GameObject).transform;
-        return character;
+        return Instantiate(characterResource.prefab).transform;
     }
 
     void testView()

@@ -24,11 +24,11 @@ public class Coin : Hazard
     /// </summary>
     public override void Update() {
         if (m_isMove) {
-            float speed = MonoSingleton<MapGenerate>.Api.SpeedCurrent;
+            float mapSpeed = MonoSingleton<MapGenerate>.Api.SpeedCurrent;
 
             // Scrolls downward by speed times frame time; at speed 5 and 0.02 s the coin drops 0.1
             // units.
-            float tempDis = Time.deltaTime * speed * -1;
+            float tempDis = Time.deltaTime * mapSpeed * -1;
             Vector3 nextPoint = transform.position + new Vector3(0, tempDis, 0);
 
             //Update Position

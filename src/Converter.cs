@@ -36,11 +36,11 @@ public static class Converter
         string formatGold = string.Empty;
         bool isNegativeNumber = gold < 0;
         // Works on the magnitude, and the sign is added back at the end.
-        long temController = !isNegativeNumber ? gold : gold * (-1);
+        long magnitude = !isNegativeNumber ? gold : gold * (-1);
         do
         {
-            long remain = temController/1000;
-            long current = temController % 1000;
+            long remain = magnitude/1000;
+            long current = magnitude % 1000;
 
             if (remain > 0)
             {
@@ -53,9 +53,9 @@ public static class Converter
                 formatGold = formatGold.Insert(0, current.ToString());
             }
 
-            temController = temController / 1000;
+            magnitude = magnitude / 1000;
         }
-        while (temController > 0);
+        while (magnitude > 0);
 
         return !isNegativeNumber ? formatGold : "-" + formatGold;
     }

@@ -37,13 +37,13 @@ using UnityEngine;
             switch (obj)
             {
                 case 1:
-                    StartCoroutine(ExcuteHand(DIRECTION_MOVE.DIRECTION_X_RIGHT));
+                    StartCoroutine(ExcuteDirection(DIRECTION_MOVE.DIRECTION_X_RIGHT));
                     break;
                 case 2:
-                    StartCoroutine(ExcuteHand(DIRECTION_MOVE.DIRECTION_Y_UP));
+                    StartCoroutine(ExcuteDirection(DIRECTION_MOVE.DIRECTION_Y_UP));
                     break;
                 case 3:
-                    StartCoroutine(ExcuteHand(DIRECTION_MOVE.DIRECTION_Y_DOWN));
+                    StartCoroutine(ExcuteDirection(DIRECTION_MOVE.DIRECTION_Y_DOWN));
                     break;
             }
         }
@@ -57,10 +57,10 @@ using UnityEngine;
         private void OnStartTutorial()
         {
             gameObject.SetActive(true);
-            StartCoroutine(ExcuteHand(DIRECTION_MOVE.DIRECTION_X_LEFT));
+            StartCoroutine(ExcuteDirection(DIRECTION_MOVE.DIRECTION_X_LEFT));
         }
 
-        private IEnumerator ExcuteHand(DIRECTION_MOVE direction)
+        private IEnumerator ExcuteDirection(DIRECTION_MOVE direction)
         {
             LeanTween.cancel(gameObject);
             switch (direction)

@@ -46,18 +46,18 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
 	/// Waits for any running PlayerPrefs download, then starts this one. The callback runs only on
 	/// success.
 	/// </summary>
-	public void DownloadImage(string id,string version, Action callback)
+	public void DownloadImage(string url,string version, Action callback)
     {
         Debug.LogError("Dowload Img");
-        StartCoroutine(waitToDownloadCompleted(id, version, callback));
+        StartCoroutine(waitToDownloadCompleted(url, version, callback));
     }
     /// <summary>
     /// Same as DownloadImage, but returns the waiting coroutine so the caller can yield on it.
     /// </summary>
-    public Coroutine DownloadImageV2(string id, string version, Action callback)
+    public Coroutine DownloadImageV2(string url, string version, Action callback)
     {
         Debug.LogError("Dowload Img");
-        return   StartCoroutine(waitToDownloadCompleted(id, version, callback));
+        return   StartCoroutine(waitToDownloadCompleted(url, version, callback));
     }
 
     /// <summary>
@@ -106,16 +106,16 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
             {
                 Texture2D current = spr.texture;
 
-                Texture2D tex22 = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
-                tex22.SetPixels(current.GetPixels());
+                Texture2D texture = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
+                texture.SetPixels(current.GetPixels());
 
-                tex22.Apply();
-                var cverS = Sprite.Create(tex22, new Rect(0, 0, tex22.width, tex22.height), new Vector2(0.5f, 0.5f), 1, 0, SpriteMeshType.FullRect, border);
+                texture.Apply();
+                var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1, 0, SpriteMeshType.FullRect, border);
 
-                Debug.LogError(" 2 Change table room " + cverS);
+                Debug.LogError(" 2 Change table room " + sprite);
                 if (callback != null)
                 {
-                    callback(cverS);
+                    callback(sprite);
                 }
             }
 
@@ -157,21 +157,21 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
             if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D current = www.texture;
-                Texture2D tex22 = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
+                Texture2D texture = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
 
                 // copy the pixels from WWW texture to our new texture
-                www.LoadImageIntoTexture(tex22);
+                www.LoadImageIntoTexture(texture);
                 
                 // pixelsPerUnit 1 makes one pixel one world unit. The pivot is the centre.
-                Sprite cverS = Sprite.Create(tex22, new Rect(0, 0, tex22.width, tex22.height), new Vector2(0.5f, 0.5f),1,0,SpriteMeshType.FullRect, border);
+                Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f),1,0,SpriteMeshType.FullRect, border);
                 
-                if (cverS != null)
+                if (sprite != null)
                 {
-                    AddNewImage(key, cverS);
+                    AddNewImage(key, sprite);
                     
                     if (callBack != null)
                     {
-                        callBack(cverS);
+                        callBack(sprite);
                     }
                 }
                 
@@ -206,20 +206,20 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
             if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D current = www.texture;
-                Texture2D tex22 = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
+                Texture2D texture = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
 
                 // copy the pixels from WWW texture to our new texture
-                www.LoadImageIntoTexture(tex22);
+                www.LoadImageIntoTexture(texture);
                 
-                Sprite cverS = Sprite.Create(tex22, new Rect(0, 0, tex22.width, tex22.height), new Vector2(0.5f, 0.5f), 1, 0, SpriteMeshType.FullRect, border);
+                Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 1, 0, SpriteMeshType.FullRect, border);
                 
-                if (cverS != null)
+                if (sprite != null)
                 {
-                    AddNewImage(key, cverS);
+                    AddNewImage(key, sprite);
                     
                     if (callBack != null)
                     {
-                        callBack(cverS, idEvent);
+                        callBack(sprite, idEvent);
                     }
                 }
                 
@@ -233,11 +233,11 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
 
         yield return null;
     }
-    IEnumerator waitToDownloadCompleted(string id, string version, Action callback)
+    IEnumerator waitToDownloadCompleted(string url, string version, Action callback)
     {
         if (_coroutineDownload == null)
         {
-            _coroutineDownload = StartCoroutine(startDownloadImage(id, version, callback));
+            _coroutineDownload = StartCoroutine(startDownloadImage(url, version, callback));
 
 
         }
@@ -249,7 +249,7 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
                 yield return null;
 
             }
-            _coroutineDownload = StartCoroutine(startDownloadImage(id, version, callback));
+            _coroutineDownload = StartCoroutine(startDownloadImage(url, version, callback));
 
 
         }
@@ -269,14 +269,14 @@ public class ImageDownloadManager : MonoSingleton<ImageDownloadManager>
             if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D current = www.texture;
-                Texture2D tex22 = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
+                Texture2D texture = new Texture2D(current.width, current.height, TextureFormat.ARGB32, false);
 
                 // copy the pixels from WWW texture to our new texture
-                www.LoadImageIntoTexture(tex22);
+                www.LoadImageIntoTexture(texture);
                 
-                if (tex22 != null)
+                if (texture != null)
                 {
-                    Utilities.WriteTextureToPlayerPrefs(url, version, tex22);
+                    Utilities.WriteTextureToPlayerPrefs(url, version, texture);
 
                     if (callBack != null)
                     {

@@ -18,14 +18,14 @@ public class MeshInverter : MonoBehaviour {
 
 		MeshFilter mf = GetComponent<MeshFilter>();
 		if (mf != null) {
-			Mesh m = Instantiate(mf.sharedMesh) as Mesh;
+			Mesh m = Instantiate(mf.sharedMesh);
 			Process(m);
 			mf.sharedMesh = m;
 		}
 
 		SkinnedMeshRenderer smr = GetComponent<SkinnedMeshRenderer>();
 		if (smr != null) {
-			Mesh m = Instantiate(smr.sharedMesh) as Mesh;
+			Mesh m = Instantiate(smr.sharedMesh);
 			Process(m);
 			smr.sharedMesh = m;			
 		}

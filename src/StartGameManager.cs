@@ -75,12 +75,10 @@ public class StartGameManager : MonoSingleton<StartGameManager>
         character.localScale = Vector3.one * 40;
         character.localEulerAngles = Vector3.up * 90;
 
-        var characterScript = character.GetComponent<Character>();
-        characterScript.IsUnLockCharacter = true;
+        character.GetComponent<Character>().IsUnLockCharacter = true;
         m_gameScene.SetActive(true);
         ApiSingleton<GameControl>.Api.NoitfyOnEnableBlackBackground(false);
-        var sound = MonoSingleton<SoundManager>.Api;
-        sound.PlayListBg(new System.Collections.Generic.List<string> {
+        MonoSingleton<SoundManager>.Api.PlayListBg(new System.Collections.Generic.List<string> {
             SoundName.Gameplay1,
             SoundName.Gameplay2,
             SoundName.Gameplay4

@@ -263,20 +263,17 @@ public class UIChangeCharacter : MonoBehaviour
     {
         // The cost label is formatted by GoldConvertThousand.
         TextUnlockByGold.text = SupportPokerUtility.GoldConvertThousand(storeContent.CostGold);
-        FuncPayment funcPayment = new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.GOLD);
-        AddNewFuncPayment(funcPayment, TYPE_PAYMENT.GOLD);
+        AddNewFuncPayment(new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.GOLD), TYPE_PAYMENT.GOLD);
     }
 
     void UpdateSellByAds(StoreContent storeContent)
     {
-        FuncPayment funcPayment = new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.ADS_VIDEO);
-        AddNewFuncPayment(funcPayment, TYPE_PAYMENT.ADS_VIDEO);
+        AddNewFuncPayment(new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.ADS_VIDEO), TYPE_PAYMENT.ADS_VIDEO);
     }
 
     void UpdateSellByInApp(StoreContent storeContent)
     {
-        FuncPayment funcPayment = new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.INAPP);
-        AddNewFuncPayment(funcPayment, TYPE_PAYMENT.INAPP);
+        AddNewFuncPayment(new FuncPayment(actionPayment, storeContent, TYPE_PAYMENT.INAPP), TYPE_PAYMENT.INAPP);
     }
 
     /// <summary>

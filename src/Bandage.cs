@@ -17,12 +17,12 @@ public class Bandage : Hazard
     /// <summary>
     /// isCollision makes sure a contact heals only once until the object is pooled again.
     /// </summary>
-    public override void OnCollsitionPlayer(Vector3 constant) {
+    public override void OnCollsitionPlayer(Vector3 position) {
         if (!isCollision) {
             isCollision = true;
 
             MonoSingleton<SoundManager>.Api.PlaySound(SoundName.PowerUp);
-            OnExplosion(constant);
+            OnExplosion(position);
             // Healing runs before DisableObject, which clears isCollision and despawns the object.
             HealingBloodToPlayer();
             DisableObject(0);

@@ -84,7 +84,7 @@ public class Coin : Hazard
         }
     }
 
-    public override void OnCollsitionPlayer(Vector3 constant) {
+    public override void OnCollsitionPlayer(Vector3 position) {
 
         //Add score
         if (!isCollision && !IsCollectCoin) {
@@ -108,8 +108,8 @@ public class Coin : Hazard
     /// <summary>
     /// IsCollectCoin is reset so a pooled coin is not pulled again on its next spawn.
     /// </summary>
-    protected override void DisableObject(float constant) {
-        base.DisableObject(constant);
+    protected override void DisableObject(float disResidual) {
+        base.DisableObject(disResidual);
         IsCollectCoin = false;
     }
 }

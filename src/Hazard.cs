@@ -93,7 +93,7 @@ public class Hazard : MonoBehaviour
     /// Plays the sound and the effect, damages the player, then despawns, all at most once per
     /// spawn.
     /// </summary>
-    public virtual void OnCollsitionPlayer(Vector3 constant)
+    public virtual void OnCollsitionPlayer(Vector3 position)
     {
         if (!isCollision)
         {
@@ -103,13 +103,13 @@ public class Hazard : MonoBehaviour
 
 
 
-            OnExplosion(constant);
+            OnExplosion(position);
             AttackDamagePlayer();
             DisableObject(0);
         }
     }
 
-    public virtual void OnCollsitionExitPlayer(Vector3 constant)
+    public virtual void OnCollsitionExitPlayer(Vector3 position)
     {
 
     }
@@ -118,7 +118,7 @@ public class Hazard : MonoBehaviour
     /// Resetting isCollision and the subscription flag lets a pooled object work as new when it
     /// spawns again.
     /// </summary>
-    protected virtual void DisableObject(float constant)
+    protected virtual void DisableObject(float disResidual)
     {
 
         MonoSingleton<MapGenerate>.Api.DeSpawnPoolHazard(transform);

@@ -31,13 +31,13 @@ public class Mystery : Hazard {
     /// <summary>
     /// The box is handled once per spawn, then despawned.
     /// </summary>
-    public override void OnCollsitionPlayer(Vector3 constant) {
+    public override void OnCollsitionPlayer(Vector3 position) {
         if (!isCollision) {
             isCollision = true;
 
             MonoSingleton<SoundManager>.Api.PlaySound(SoundName.PowerUp);
 
-            OnExplosion(constant);
+            OnExplosion(position);
             excuteMysteryBox();
             DisableObject(0);
         }

@@ -19,7 +19,7 @@ public class Pile : Hazard
     /// Poison damage is applied once per spawn; the object is not disabled here, so it keeps
     /// scrolling.
     /// </summary>
-    public override void OnCollsitionPlayer(Vector3 constant) {
+    public override void OnCollsitionPlayer(Vector3 position) {
         if (!isCollision) {
             isCollision = true;
             ApiSingleton<SkillControl>.Api.AttackPoision(m_damage);
@@ -30,13 +30,13 @@ public class Pile : Hazard
     /// Does not call the base, so the onMoveHazard subscription stays and the registration flag
     /// stays set.
     /// </summary>
-    protected override void DisableObject(float constant) {
+    protected override void DisableObject(float disResidual) {
         StopAllCoroutines();
         MonoSingleton<MapGenerate>.Api.DeSpawnPoolHazard(transform);
         isCollision = false;
     }
 
-    public override void OnCollsitionExitPlayer(Vector3 constant) {
+    public override void OnCollsitionExitPlayer(Vector3 position) {
 
     }
 

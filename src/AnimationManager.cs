@@ -90,8 +90,7 @@ public class AnimationManager : MonoBehaviour
 
     private void UpdateSpeed(float speed)
     {
-        AnimationState animCurrent = anim[m_speedNameCurrent];
-        animCurrent.speed = speed;
+        anim[m_speedNameCurrent].speed = speed;
     }
 
     private void registerAction()
@@ -193,22 +192,22 @@ public class AnimationManager : MonoBehaviour
         string[] listAnim = { m_JumpAnimationName, m_SliderAnimationName, m_RollAnimationName, m_animDeathName };
         foreach (var item in listAnim)
         {
-            AnimationState anim = this.anim[item];
-            Assert.True(anim != null, anim+" animation null");
-            anim.layer = 2;
+            AnimationState animState = anim[item];
+            Assert.True(animState != null, animState+" animation null");
+            animState.layer = 2;
         }
     }
 
-    private void settingClipLoop(AnimationState anim)
+    private void settingClipLoop(AnimationState animState)
     {
         // Clips listed in clipLoop repeat, and all others hold their last frame.
-        if (System.Array.IndexOf(clipLoop, anim.name) >= 0)
+        if (System.Array.IndexOf(clipLoop, animState.name) >= 0)
         {
-            anim.wrapMode = WrapMode.Loop;
+            animState.wrapMode = WrapMode.Loop;
         }
         else
         {
-            anim.wrapMode = WrapMode.ClampForever;
+            animState.wrapMode = WrapMode.ClampForever;
         }
     }
 

@@ -29,7 +29,7 @@ public class UtilityPhysic : MonoBehaviour
 
     public static float getDegree(float alpha)
     {
-        return (alpha * 180 / 3.1415927f);
+        return (alpha * 180 / Mathf.PI);
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ public class UtilityPhysic : MonoBehaviour
 
     public static float getRadian(float alpha)
     {
-        return getFloat(alpha * 3.1415927f / 180);
+        return getFloat(alpha * Mathf.PI / 180);
     }
 
     public static float distance(Vector2 p )
@@ -72,7 +72,7 @@ public class UtilityPhysic : MonoBehaviour
     {
         // Rounds to n decimals with halves away from zero, e.g. (2.345, 2) gives 2.35 up to float
         // error.
-        return (float)Math.Round((float)value * Mathf.Pow(10, n), MidpointRounding.AwayFromZero) / (float)Mathf.Pow(10, n);
+        return (float)Math.Round(value * Mathf.Pow(10, n), MidpointRounding.AwayFromZero) / Mathf.Pow(10, n);
     }
 
     public static Vector2 getMidPoint(Vector2 start, Vector2 end)
@@ -82,7 +82,7 @@ public class UtilityPhysic : MonoBehaviour
 
     public static Vector2 rotationVector(Vector2 vt, Vector2 dir, Vector2 origin)
     {
-        var cosbetta = getArcCosBy2Vector(dir, vt);
+        var cosbetta = getCosBy2Vector(dir, vt);
         var angle = getDegree(Mathf.Acos(cosbetta));
         Debug.Log("goc alpha " + angle + " cos alpha " + cosbetta + " alpha " + Mathf.Acos(cosbetta));
         var endPoint = origin + vt;
@@ -115,11 +115,11 @@ public class UtilityPhysic : MonoBehaviour
         var cosbetta = 0f;
         if (velocity.x >= 0)
         {
-            cosbetta = getArcCosBy2Vector(velocity, new Vector2(10, 0));
+            cosbetta = getCosBy2Vector(velocity, new Vector2(10, 0));
         }
         else
         {
-            cosbetta = getArcCosBy2Vector(velocity, new Vector2(-10, 0));
+            cosbetta = getCosBy2Vector(velocity, new Vector2(-10, 0));
         }
         return Mathf.Acos(cosbetta);
     }
@@ -206,8 +206,7 @@ public class UtilityPhysic : MonoBehaviour
             }
         }
 
-        var vt = new Vector2(getFloat(vtForce.x * k), getFloat(k * vtForce.y));
-        return vt;
+        return new Vector2(getFloat(vtForce.x * k), getFloat(k * vtForce.y));
     }
 
     public static void mulVectorByXY(ref Vector2 v1, Vector2 v2)
@@ -220,8 +219,8 @@ public class UtilityPhysic : MonoBehaviour
         v1.Set(getFloat(v1.x * k), getFloat(v1.y * k));
     }
 
-    //---------------------- get arc cos between two vector 2 -------------------------------
-    public static float getArcCosBy2Vector(Vector2 p1, Vector2 p2)
+    //---------------------- get cos between two vector 2 -------------------------------
+    public static float getCosBy2Vector(Vector2 p1, Vector2 p2)
     {
         // Cosine of the angle between the vectors, not the angle itself; a zero-length vector
         // yields NaN.

@@ -139,9 +139,7 @@ public class FirebaseManager : MonoSingleton<FirebaseManager>
             Firebase.RemoteConfig.FirebaseRemoteConfig.Settings = settings;
 
             
-            System.Threading.Tasks.Task fetchTask =
-              FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            var applyTask = fetchTask.ContinueWith(task =>
+            var applyTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero).ContinueWith(task =>
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {

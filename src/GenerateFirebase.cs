@@ -106,8 +106,7 @@ public class GenerateFirebase : MonoBehaviour
             FirebaseRemoteConfig.Settings = settings;
 
 
-            var fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-            var applyTask = fetchTask.ContinueWith(task =>
+            var applyTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero).ContinueWith(task =>
             {
                 if (task.IsCanceled || task.IsFaulted)
                 {

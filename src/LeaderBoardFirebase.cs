@@ -28,8 +28,7 @@ public class LeaderBoardFirebase : MonoSingleton<LeaderBoardFirebase>
     /// </summary>
     public void InitDatabase()
     {
-        FirebaseApp app = FirebaseApp.DefaultInstance;
-        app.SetEditorDatabaseUrl("https://leaderboard-project.firebaseio.example/");
+        FirebaseApp.DefaultInstance.SetEditorDatabaseUrl("https://leaderboard-project.firebaseio.example/");
         
         StartListener();
     }
@@ -39,10 +38,10 @@ public class LeaderBoardFirebase : MonoSingleton<LeaderBoardFirebase>
         reference = FirebaseDatabase.DefaultInstance.GetReference(FIREBASE_APP);
         // Children arrive sorted by distance in ascending order.
         reference.OrderByChild("distance")
-          .ValueChanged += OnChangeCoin;
+          .ValueChanged += OnLeaderboardChanged;
      
     }
-    void OnChangeCoin(object sender, ValueChangedEventArgs e)
+    void OnLeaderboardChanged(object sender, ValueChangedEventArgs e)
     {
         if (e.DatabaseError != null)
         {
@@ -149,10 +148,10 @@ public class UserData
     public long coin;
     public long distance;
 
-    public UserData(string m_username, long m_coin, long m_distance)
+    public UserData(string username, long coin, long distance)
     {
-        this.username = m_username;
-        this.coin = m_coin;
-        this.distance = m_distance;
+        this.username = username;
+        this.coin = coin;
+        this.distance = distance;
     }
 }

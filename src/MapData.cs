@@ -131,11 +131,11 @@ public class Cell
     public int Col;
     public string Value;
     public int ValueRowCol;
-    public Cell(int m_row, int m_col, string m_value)
+    public Cell(int row, int col, string value)
     {
-        Row = m_row;
-        Col = m_col;
-        Value = m_value;
+        Row = row;
+        Col = col;
+        Value = value;
         // Packs row and column as row*10+col, e.g. (2, 5) gives 25; this is only distinct while
         // Col stays below 10.
         ValueRowCol = Row * 10 + Col;

@@ -60,8 +60,7 @@ public class RunningManView : MonoSingleton<RunningManView>
     private void OnRestartRunGame(STATE_ACTION_PLAYER action)
     {
 		// Any action other than RUN_LEFT places the runner at the right-side spawn point.
-		Vector3 pos = (action != STATE_ACTION_PLAYER.RUN_LEFT) ? MonoSingleton<MapGenerate>.Api.PointPlayerRight:  MonoSingleton<MapGenerate>.Api.PointPlayerLeft;
-        Transform.position = pos;
+        Transform.position = (action != STATE_ACTION_PLAYER.RUN_LEFT) ? MonoSingleton<MapGenerate>.Api.PointPlayerRight:  MonoSingleton<MapGenerate>.Api.PointPlayerLeft;
 		// Clears any offset left on the character model so it starts centred on the runner root.
 		mainChild.localPosition = Vector3.zero;
 
@@ -135,10 +134,9 @@ public class RunningManView : MonoSingleton<RunningManView>
         paths[1] = new Vector3(transform.position.x , transform.position.y + Offset_Y, transform.position.z );
         paths[2] = new Vector3(posEnd.x , posEnd.y + Offset_Y, posEnd.z );
         paths[3] = posEnd;
-        var moveTo = new LTBezierPath(paths);
-        LeanTween.move(this.gameObject, moveTo, TimeJump)     
+        LeanTween.move(this.gameObject, new LTBezierPath(paths), TimeJump)     
             .setOnComplete(completedJump)
-            .setOnCompleteParam((object)direction);
+            .setOnCompleteParam(direction);
     }
 
 
@@ -154,8 +152,7 @@ public class RunningManView : MonoSingleton<RunningManView>
         paths[1] = new Vector3(transform.position.x + delta , transform.position.y , transform.position.z );
         paths[2] = new Vector3(transform.position.x + delta , transform.position.y , transform.position.z );
         paths[3] = transform.position;
-        var moveTo = new LTBezierPath(paths);
-        LeanTween.move(this.gameObject, moveTo, TimeLowJump);
+        LeanTween.move(this.gameObject, new LTBezierPath(paths), TimeLowJump);
     }
 
     public void ResetRotationPlayer() {

@@ -74,8 +74,7 @@ public class SupportPokerUtility
     public static string GoldConvertThousand(long goldCurrent)
     {
         // Invariant culture always groups with commas, so 1234567 gives "1,234,567".
-        string value = goldCurrent.ToString("#,#", System.Globalization.CultureInfo.InvariantCulture);
-        return value;
+        return goldCurrent.ToString("#,#", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string GoldConvertToWord(long goldCurrent)
@@ -86,13 +85,11 @@ public class SupportPokerUtility
             if (countNumber(goldCurrent) <= 6)
             {
                 //For money < 1Million
-                long result = goldCurrent / 1000;
-                value = result.ToString() + "K";
+                value = (goldCurrent / 1000).ToString() + "K";
             }
             else if (countNumber(goldCurrent) < 10)
             {
-                long result = goldCurrent / 1000000;
-                value = result.ToString() + "M";
+                value = (goldCurrent / 1000000).ToString() + "M";
             }
         }
         else
@@ -104,29 +101,24 @@ public class SupportPokerUtility
 
     public static string GoldShowComma(long goldCurrent)
     {
-        string value = string.Empty;
         // n0 uses the current culture's group separator.
-        value = goldCurrent.ToString("n0");
-        return value;
+        return goldCurrent.ToString("n0");
     }
 
     public static float goldConvert(long goldCurrent, int numberUnit)
     {
         // Scales down by 10^numberUnit in float, then rounds to two decimals.
-        float result = goldCurrent / Mathf.Pow(10, numberUnit);
-        return getFloat(result, 2);
+        return getFloat(goldCurrent / Mathf.Pow(10, numberUnit), 2);
     }
 
     public static string printGold(float goldCurrent, string format)
     {
-        string result = string.Format(format, goldCurrent);
-        return result;
+        return string.Format(format, goldCurrent);
     }
 
     public static string ConvertNumberToListString(long number, bool isK = false)
     {
-        string result = isK == false ? SupportPokerUtility.ShowGold(number, false, "{0}") : SupportPokerUtility.ShowGold(number, true, "{0}");
-        return result;
+        return isK == false ? SupportPokerUtility.ShowGold(number, false, "{0}") : SupportPokerUtility.ShowGold(number, true, "{0}");
     }
 
 
@@ -134,8 +126,7 @@ public class SupportPokerUtility
     public static int countNumber(long numberCurrent)
     {
         // Digit count from Log10: 999 gives 3 and 1000 gives 4.
-        int count = (int)System.Math.Floor(System.Math.Log10(numberCurrent) + 1);
-        return count;
+        return (int)System.Math.Floor(System.Math.Log10(numberCurrent) + 1);
     }
 
     public static long getBuyInByStakeMin (long gold, long stakeMin)
@@ -145,12 +136,12 @@ public class SupportPokerUtility
         Debug.Log("stakeMin " + stakeMin + " value " + value + " (long)((((float) gold/value)*value)) " + (long)(((float)gold / value) * value));
         // Rounds gold down to a multiple of one digit below stakeMin's size: stakeMin 500 gives
         // 100, so 1234 becomes 1200.
-        return (long) ((gold / value)*value);
+        return (gold / value)*value;
     }
 
     public static float getFloat(float value, int n)
     {
         // Rounds to n decimals with halves away from zero, computed in float precision.
-        return (float)System.Math.Round(value * Mathf.Pow(10, n), System.MidpointRounding.AwayFromZero) / (float)Mathf.Pow(10, n);
+        return (float)System.Math.Round(value * Mathf.Pow(10, n), System.MidpointRounding.AwayFromZero) / Mathf.Pow(10, n);
     }
 }

@@ -16,14 +16,14 @@ public class BackgroundView : MonoBehaviour
     private void initComponent()
     {
         // Size comes from the prefab's renderer bounds, so the prefab needs a Renderer.
-        _sizeBackground = (Vector2)prefabBackground.GetComponent<Renderer>().bounds.size;
+        _sizeBackground = prefabBackground.GetComponent<Renderer>().bounds.size;
         listBackground = new List<GameObject>();
 
         // Creates three instances at the prefab's own position. They are not added to
         // listBackground.
         for (int i = 0; i < 3; i++)
         {
-            GameObject goBackground = Instantiate(prefabBackground);
+            Instantiate(prefabBackground);
         }
 
 

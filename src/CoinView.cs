@@ -41,8 +41,7 @@ public class CoinView : MonoBehaviour {
     {
         foreach (Transform o in transform)
         {
-            Animator s = o.GetComponent<Animator>();
-            s.Play(0, 0, Random.Range(0.0f, 0.3f));
+            o.GetComponent<Animator>().Play(0, 0, Random.Range(0.0f, 0.3f));
         }
     }
 

@@ -9,8 +9,7 @@ public static class ExtensionMethods
 	public static Vector3 ToUnseenPosition(this Vector3 vec)
 	{
 		// The incoming value is ignored; every call returns the same far-off point.
-		vec = new Vector3(9999,9999,9999);
-		return vec;
+		return new Vector3(9999,9999,9999);
 	}
 
 	/// <summary>
@@ -31,7 +30,7 @@ public static class ExtensionMethods
 	/// <summary> instantiate the prefab for you and add it into the parent ; return the instantiated instance. </summary>
 	public static GameObject AddChild(this Transform parent , GameObject prefab)
 	{
-		var child = (GameObject) GameObject.Instantiate(prefab);
+		var child = GameObject.Instantiate(prefab);
 		return AddChild(parent, child.transform);
 	}
 
@@ -61,9 +60,7 @@ public static class ExtensionMethods
 
 	public static Vector2 GetCanvasSize(this Transform parent)
 	{
-		var targetObject = GameObject.Find("Canvas");
-		var canvasGeo = targetObject.GetComponent<RectTransform>();
-		return canvasGeo.sizeDelta; // CanvasSize
+		return GameObject.Find("Canvas").GetComponent<RectTransform>().sizeDelta; // CanvasSize
 	}
 
     public static void RemoveAllChildView(this GameObject gameObject) {

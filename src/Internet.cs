@@ -5,8 +5,7 @@ public class Internet : MonoSingleton<Internet>
     //check if we have internet connection
     public bool ConnectionAvailable()
     {
-        bool rCheckInternet = CheckNetworkConnection();
-        return rCheckInternet;
+        return CheckNetworkConnection();
     }
 
     #region check internet connection

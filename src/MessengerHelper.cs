@@ -3,7 +3,7 @@ public sealed class MessengerHelper : UnityEngine.MonoBehaviour
   private void Awake()
   {
     // Survives scene loads so the cleanup below runs on every new level.
-    DontDestroyOnLoad((UnityEngine.Object)this.gameObject);
+    DontDestroyOnLoad(this.gameObject);
   }
 
   public void OnLevelWasLoaded(int unused)

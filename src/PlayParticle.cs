@@ -41,11 +41,10 @@ public class PlayParticle : MonoBehaviour
             // Moves down by speed times frame time. For example, speed 5 at 0.02 s moves 0.1
             // units.
             float deltaMovement = Time.deltaTime * speed * -1f;
-            Vector3 deltaPosition = transform.position + new Vector3(0, deltaMovement, 0);
-            transform.position = deltaPosition;
+            transform.position = transform.position + new Vector3(0, deltaMovement, 0);
             // Despawns only when no child system is still playing, so a looping system keeps it
             // alive.
-            if (checkPlaying())
+            if (allParticlesStopped())
             {
                 DisableObject();
             }
@@ -57,7 +56,7 @@ public class PlayParticle : MonoBehaviour
         m_hazardPools.Despawn(transform);
     }
 
-    private bool checkPlaying()
+    private bool allParticlesStopped()
     {
         foreach (ParticleSystem item in m_listParticle)
         {

@@ -12,7 +12,6 @@ public class SceneSwitcher : MonoBehaviour
         // Hides the top UI panel during the transition; doEnableUI shows it again after 1 s.
         ApiSingleton<GameControl>.Api.NotifyOnActiveUIPanelTop(false);
 
-        Transform block = transform;
         // Makes a grid of 11 rows from -4.84 to 5.16 and 6 columns from 2.5 to -2.5, so 66 blocks
         // in all.
         for (float y = -4.84f; y <= 5.84f; ++y)
@@ -20,7 +19,7 @@ public class SceneSwitcher : MonoBehaviour
             for (float x = 2.5f; x >= -2.5f; --x)
             {
                 GameObject go = GameObject.Instantiate(Block);
-                go.transform.parent = block;
+                go.transform.parent = transform;
                 go.transform.localPosition = new Vector3(x, y, 10);
 
                 // Delay grows with x plus 5 and with |y|; at x 2.5 and y -4.84 it is 0.75 + 0.484
